@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ExitGames;
 using ExitGames.Client.Photon;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public partial class LevelMaster : MonoBehaviour
 {

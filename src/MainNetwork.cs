@@ -3,16 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using MyFunctions;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
-using DarkArtsStudios.ScreenshotCreator;
 using System.IO;
 using System.IO.Compression;
 using ExitGames.Client.Photon;
-using ES3Types;
-using MoreMountains.Tools;
 using UnityEngine.Audio;
-using UnityEngine.Rendering.PostProcessing;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class MainNetwork : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DarkArtsStudios.ScreenshotCreator.Runtime;
 
 public partial class MainMenu : MonoBehaviour {
 	

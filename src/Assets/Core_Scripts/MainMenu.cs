@@ -2,11 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Remoting.Messaging;
-using Core_Scripts.Screenshot;
-using DarkArtsStudios.ScreenshotCreator.Runtime;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Random = System.Random;
 
 public partial class MainMenu : MonoBehaviour

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Block
+{
+	public int type;
+	public Vector2 pos;
+}

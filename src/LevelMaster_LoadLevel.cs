@@ -1,0 +1,195 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class LevelMaster : MonoBehaviour
+{
+	static readonly string[] Glitches = new string[] { "StrongerEnemies", "PloppingEnemies", "ExtraEnemyWave" };
+
+	// -1: the reset (all removed, the run's room properties cleared). Else the level of that seed.
+	IEnumerator LoadLevel(int _Level)
+	{
+		IsCurrentlyLoadingLevel = true;
+		RemoveAll();
+		_LevelSettings = null;
+		_LevelSettings_Hash.Clear();
+		PlayerStartPoints.Clear();
+		IngameGui.LevelArray_Visited_Hash.Clear();
+		IngameGui.LevelArray_SomeSecretTaken_Hash.Clear();
+		IngameGui.SetVisitedLevels();
+		yield return null;
+
+		if (_Level == -1)
+		{
+			if (PhotonNetwork.isMasterClient)
+			{
+				ExitGames.Client.Photon.Hashtable hash = new ExitGames.Client.Photon.Hashtable();
+				foreach (object Key in PhotonNetwork.room.CustomProperties.Keys)
+				{
+					if (!Key.ToString().EndsWith("LocalPlayerCount")) hash.Add(Key, null);
+				}
+				PhotonNetwork.room.SetCustomProperties(hash);
+			}
+			IsCurrentlyLoadingLevel = false;
+			yield break;
+		}
+
+		Level_ID = _Level;
+		LevelIndex = (int)PhotonNetwork.room.CustomProperties["LevelIndex"];
+		ItemList.InitItemList();
+
+		if (PhotonNetwork.isMasterClient && !PhotonNetwork.room.CustomProperties.ContainsKey("UnlockedMaxWorld"))
+		{
+			UnlockedMaxWorld = ES3.Load<int>("ProgressLevel", MainNetwork._ES3Settings);
+			ExitGames.Client.Photon.Hashtable hash = new ExitGames.Client.Photon.Hashtable();
+			hash.Add("UnlockedMaxWorld", UnlockedMaxWorld);
+			PhotonNetwork.room.SetCustomProperties(hash);
+		}
+
+		// the seed picks the rooms, their colours and glitches
+		List<LevelData> Normal = new List<LevelData>();
+		LevelData Hub = null, Boss = null;
+		foreach (Object Level in Resources.LoadAll("Levels"))
+		{
+			LevelData Data = new LevelData(Level.name, ((TextAsset)Level).text);
+			if (Data.Event == "Hub") Hub = Data;
+			else if (Data.Event == "Boss") Boss = Data;
+			else Normal.Add(Data);
+		}
+
+		Random.InitState(_Level);
+		List<LevelData> Rooms = new List<LevelData>();
+		if (LevelIndex == 0)
+		{
+			Rooms.Add(Hub);
+		}
+		else
+		{
+			int RoomCount = Mathf.Min(2 + LevelIndex, 6);
+			for (int i = 0; i < RoomCount; i++) Rooms.Add(Normal[Random.Range(0, Normal.Count)]);
+			Rooms.Add(Boss);
+		}
+
+		float Hue = Random.value;
+		for (int i = 0; i < Rooms.Count; i++)
+		{
+			LevelSettings Settings = BuildRoom(Rooms[i], i, Hue);
+			if (LevelIndex >= 1 && Settings.IsSpecialRoom == false && Random.value <= 0.3f)
+			{
+				Settings.Glitch = Glitches[Random.Range(0, Glitches.Length)];
+			}
+			if (Settings.IsSpecialRoom == false && Random.value <= 0.5f)
+			{
+				Hashtable Reward = new Hashtable();
+				Reward.Add("Item", true);
+				Settings.RewardsList.Add(Reward);
+			}
+			if (i == 0)
+			{
+				_LevelSettings = Settings;
+				_LevelData = Rooms[i];
+			}
+		}
+		Random.InitState(Mathf.RoundToInt(Time.realtimeSinceStartup * 10));
+
+		PhotonNetwork.Instantiate("Player", PlayerStartPoints[0], Quaternion.identity, 0, new object[] { PlayerPrefs.GetFloat("PlayerColor", MainNetwork.PlayerColor), PhotonNetwork.playerName != string.Empty ? PhotonNetwork.playerName : "P1", 0 });
+		MainNetwork.SetLevelObjectsActive();
+		MainNetwork.GameOverStats("LevelsAdvanced", LevelIndex > 0 ? 1 : 0);
+
+		IsCurrentlyLoadingLevel = false;
+	}
+
+	LevelSettings BuildRoom(LevelData Data, int Index, float Hue)
+	{
+		int Zpos = Index * 100;
+		GameObject Room = new GameObject("Level_" + Index + "_" + Data.Name);
+		Room.transform.parent = _Transform;
+		Room.transform.position = new Vector3(0, 0, Zpos);
+		LevelSettings Settings = Room.AddComponent<LevelSettings>();
+		Settings.Zpos = Zpos;
+		Settings.Level_Pos = new Vector2(Index, 0);
+		Settings.Event = Data.Event;
+		Settings.IsSpecialRoom = Data.Event != string.Empty;
+		Settings.Blocks_Color = Color.HSVToRGB(Hue, 0.6f, 0.8f);
+		Settings.BG_Blocks_Color = Color.HSVToRGB(Hue, 0.5f, 0.3f);
+		Settings.Lava_Blocks_Color = Color.HSVToRGB(Mathf.Repeat(Hue + 0.5f, 1), 1f, 1f);
+		Settings.Cam_Color = Color.HSVToRGB(Hue, 0.6f, 0.12f);
+		Settings.LevelBounds = new Bounds(new Vector3(Data.Size.x / 2, Data.Size.y / 2, Zpos), new Vector3(Data.Size.x, Data.Size.y, 1));
+		_LevelSettings_Hash[Zpos] = Settings;
+
+		Material[] Materials = new Material[] { Blocks, BG_Blocks, Lava_Blocks };
+		for (int type = 0; type < 3; type++)
+		{
+			foreach (Mesh _Mesh in MyFunctions.MyFunctions.GenMesh(Data.Blocks, type, true))
+			{
+				GameObject MeshObject = new GameObject(Materials[type].name);
+				MeshObject.transform.parent = Room.transform;
+				MeshObject.transform.localPosition = Vector3.forward * (type == 1 ? 2 : 0);
+				MeshObject.AddComponent<MeshFilter>().sharedMesh = _Mesh;
+				MeshObject.AddComponent<MeshRenderer>().sharedMaterial = Materials[type];
+				if (type == 0) MyFunctions.MyFunctions.AddOutlines(MeshObject.GetComponent<Renderer>(), Settings.Blocks_Color);
+				LocalLevelObjects.Add(MeshObject);
+			}
+		}
+		AddColliders(Data, Room.transform);
+
+		if (Index == 0)
+		{
+			PlayerStartPoints.Add(new Vector3(Data.PlayerStart.x, Data.PlayerStart.y, Zpos));
+		}
+		foreach (Vector2 Pos in Data.Portals)
+		{
+			Settings.Portal = AddMarker("Portal", Pos, Room.transform).transform;
+			Settings.Portal.gameObject.AddComponent<Portal>();
+		}
+		foreach (Vector2 Pos in Data.BossPortals)
+		{
+			Settings.Portal_Boss = AddMarker("Portal_Boss", Pos, Room.transform).transform;
+			Settings.Portal_Boss.gameObject.AddComponent<Portal_Boss>();
+		}
+
+		int EnemyID = 0;
+		foreach (KeyValuePair<char, Vector2> Enemy in Data.Enemies)
+		{
+			int Wave = char.IsUpper(Enemy.Key) ? 1 : 0;
+			while (Settings.EnemyList.Count <= Wave) Settings.EnemyList.Add(new List<Hashtable>());
+			Hashtable EnemyHash = new Hashtable();
+			EnemyHash.Add("Name", char.ToLower(Enemy.Key) == 'w' ? "worm" : "snake");
+			EnemyHash.Add("EnemyID", EnemyID++);
+			EnemyHash.Add("Pos", new Vector3(Enemy.Value.x, Enemy.Value.y, Zpos));
+			EnemyHash.Add("GameObject", null);
+			Settings.EnemyList[Wave].Add(EnemyHash);
+			Settings.EnemySpawnPoints.Add(Enemy.Value);
+		}
+		return Settings;
+	}
+
+	static GameObject AddMarker(string Name, Vector2 Pos, Transform Room)
+	{
+		GameObject Marker = new GameObject(Name);
+		Marker.transform.parent = Room;
+		Marker.transform.localPosition = new Vector3(Pos.x, Pos.y, 0);
+		return Marker;
+	}
+
+	// One box collider a run of solid blocks in a row: blocks in layer Default, lava in Lava.
+	static void AddColliders(LevelData Data, Transform Room)
+	{
+		Dictionary<Vector2, int> Grid = new Dictionary<Vector2, int>();
+		foreach (Block _Block in Data.Blocks) Grid[_Block.pos] = _Block.type;
+		for (int y = 0; y < Data.Size.y; y++)
+		{
+			for (int x = 0; x < Data.Size.x; x++)
+			{
+				int type;
+				if (!Grid.TryGetValue(new Vector2(x, y), out type) || type == 1) continue;
+				int Start = x;
+				int Next;
+				while (Grid.TryGetValue(new Vector2(x + 1, y), out Next) && Next == type) x++;
+				GameObject Collider = AddMarker(type == 0 ? "Collider" : "Lava", new Vector2((Start + x) / 2f, y), Room);
+				Collider.layer = type == 0 ? 0 : LayerMask.NameToLayer("Lava");
+				Collider.AddComponent<BoxCollider>().size = new Vector3(x - Start + 1, 1, 10);
+			}
+		}
+	}
+}
