@@ -17,7 +17,6 @@ public partial class LevelMaster : MonoBehaviour
 		IngameGui.LevelArray_Visited_Hash.Clear();
 		IngameGui.LevelArray_SomeSecretTaken_Hash.Clear();
 		IngameGui.SetVisitedLevels();
-		yield return null;
 
 		if (_Level == -1)
 		{
@@ -35,7 +34,8 @@ public partial class LevelMaster : MonoBehaviour
 		}
 
 		Level_ID = _Level;
-		LevelIndex = (int)PhotonNetwork.room.CustomProperties["LevelIndex"];
+		int _LevelIndex = (int)PhotonNetwork.room.CustomProperties["LevelIndex"];
+		yield return null;
 		ItemList.InitItemList();
 
 		if (PhotonNetwork.isMasterClient && !PhotonNetwork.room.CustomProperties.ContainsKey("UnlockedMaxWorld"))
@@ -59,13 +59,13 @@ public partial class LevelMaster : MonoBehaviour
 
 		Random.InitState(_Level);
 		List<LevelData> Rooms = new List<LevelData>();
-		if (LevelIndex == 0)
+		if (_LevelIndex == 0)
 		{
 			Rooms.Add(Hub);
 		}
 		else
 		{
-			int RoomCount = Mathf.Min(2 + LevelIndex, 6);
+			int RoomCount = Mathf.Min(2 + _LevelIndex, 6);
 			for (int i = 0; i < RoomCount; i++) Rooms.Add(Normal[Random.Range(0, Normal.Count)]);
 			Rooms.Add(Boss);
 		}
@@ -74,7 +74,7 @@ public partial class LevelMaster : MonoBehaviour
 		for (int i = 0; i < Rooms.Count; i++)
 		{
 			LevelSettings Settings = BuildRoom(Rooms[i], i, Hue);
-			if (LevelIndex >= 1 && Settings.IsSpecialRoom == false && Random.value <= 0.3f)
+			if (_LevelIndex >= 1 && Settings.IsSpecialRoom == false && Random.value <= 0.3f)
 			{
 				Settings.Glitch = Glitches[Random.Range(0, Glitches.Length)];
 			}
@@ -92,6 +92,7 @@ public partial class LevelMaster : MonoBehaviour
 		}
 		Random.InitState(Mathf.RoundToInt(Time.realtimeSinceStartup * 10));
 
+		LevelIndex = _LevelIndex;
 		PhotonNetwork.Instantiate("Player", PlayerStartPoints[0], Quaternion.identity, 0, new object[] { PlayerPrefs.GetFloat("PlayerColor", MainNetwork.PlayerColor), PhotonNetwork.playerName != string.Empty ? PhotonNetwork.playerName : "P1", 0 });
 		MainNetwork.SetLevelObjectsActive();
 		MainNetwork.GameOverStats("LevelsAdvanced", LevelIndex > 0 ? 1 : 0);

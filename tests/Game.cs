@@ -25,6 +25,35 @@ public abstract class GameTest : IDisposable
 
 	protected static void Seconds(float seconds) { Frames((int)System.Math.Ceiling(seconds / 0.02f)); }
 
+	// "Play": offline mode, then frames until the hub is loaded with my player in it.
+	protected static void PlayOffline()
+	{
+		PhotonNetwork.offlineMode = true;
+		WaitForLevel();
+	}
+
+	protected static void WaitForLevel()
+	{
+		Frames(2);
+		for (int i = 0; i < 50 && (LevelMaster.Level_ID == -1 || LevelMaster.IsCurrentlyLoadingLevel || MainNetwork.MyPlayer == null); i++) Frames(1);
+	}
+
+	// The master's next level, as the portal of a finished level asks for it.
+	protected static void NextLevel()
+	{
+		MainNetwork.GenerateLevel(true, false);
+		WaitForLevel();
+	}
+
+	protected static object Property(string key) { return PhotonNetwork.room.CustomProperties[key]; }
+
+	protected static void SetProperty(string key, object value)
+	{
+		ExitGames.Client.Photon.Hashtable hash = new ExitGames.Client.Photon.Hashtable();
+		hash.Add(key, value);
+		PhotonNetwork.room.SetCustomProperties(hash);
+	}
+
 	protected static void Tap(KeyCode key)
 	{
 		Input.Press(key);

@@ -1,0 +1,129 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class LevelTests : GameTest
+{
+	static List<string> RoomNames() { return LevelMaster._Transform.Cast<Transform>().Select(t => t.name).ToList(); }
+
+	[Fact]
+	public void J2_PlayOfflineLoadsTheHubWithMyPlayerAndLocalCoopPlayers()
+	{
+		PlayOffline();
+		Assert.Equal("Off", PhotonNetwork.room.Name);
+		Assert.Equal(0, LevelMaster.LevelIndex);
+		Assert.Equal("Hub", LevelMaster._LevelSettings.Event);
+		Assert.Single(MainNetwork.PlayersComponents);
+		Assert.Same(MainNetwork.MyPlayer, MainNetwork.PlayersComponents[0]._Transform);
+		Assert.Equal(3, (int)Property(MainNetwork.MyPlayerPhotonView.viewID + "Health"));
+
+		MainNetwork.LocalPlayersEnabled[1] = true;
+		Frames(2);
+		Assert.Equal(2, MainNetwork.PlayersComponents.Length);
+		Assert.Equal("P2", MainNetwork.PlayersComponents[1]._Transform.name);
+		MainNetwork.LocalPlayersEnabled[1] = false;
+		Frames(2);
+		Assert.Single(MainNetwork.PlayersComponents);
+	}
+
+	[Fact]
+	public void J3_GenerateLevelPicksARandomOrTypedSeedTheNextIndexOrTheReset()
+	{
+		PlayOffline();
+		int hubSeed = (int)Property("Level");
+		NextLevel();
+		Assert.Equal(1, (int)Property("LevelIndex"));
+		Assert.NotEqual(hubSeed, (int)Property("Level"));
+
+		MainNetwork.Seed = " glitch ";
+		NextLevel();
+		Assert.Equal("glitch".GetHashCode(), (int)Property("Level"));
+		Assert.Equal("glitch".GetHashCode(), MyFunctions.MyFunctions.Seed);
+		Assert.Equal(2, (int)Property("LevelIndex"));
+
+		MainNetwork.GenerateLevel(false, true);
+		Assert.Equal(-1, LevelMaster.Level_ID);
+		WaitForLevel();
+		Assert.Equal(0, (int)Property("LevelIndex"));
+	}
+
+	[Fact]
+	public void J4_TheSameSeedBuildsTheSameRoomsAndTheResetReturnsToTheHub()
+	{
+		PlayOffline();
+		MainNetwork.Seed = "same";
+		NextLevel();
+		List<string> first = RoomNames();
+		Assert.Equal(1, LevelMaster.LevelIndex);
+		Assert.Equal(4, first.Count);
+		Assert.Equal("Boss", LevelMaster._LevelSettings_Hash.Values.Cast<LevelSettings>().Single(s => s.Zpos == 300).Event);
+		Assert.Equal(new Vector3(3, 3, 0), LevelMaster.PlayerStartPoints[0]);
+		Assert.Single(MainNetwork.PlayersComponents);
+
+		SetProperty("LevelIndex", 0);
+		NextLevel();
+		Assert.Equal(first, RoomNames());
+
+		MainNetwork.GenerateLevel(false, true);
+		WaitForLevel();
+		Assert.Equal(0, LevelMaster.LevelIndex);
+		Assert.Equal("Hub", LevelMaster._LevelSettings.Event);
+		Assert.Equal(0, (int)Property("LevelIndex"));
+
+		PhotonNetwork.Disconnect();
+		Frames(3);
+		Assert.Equal(-1, LevelMaster.Level_ID);
+		Assert.Equal(0, LevelMaster._Transform.childCount);
+		Assert.Empty(MainNetwork.PlayersComponents);
+	}
+
+	[Fact]
+	public void J5_LevelLookFollowsTheRoomsColoursAndLevelSixCycles()
+	{
+		PlayOffline();
+		Frames(1);
+		Assert.Equal(LevelMaster._LevelSettings.Blocks_Color, LevelMaster.Blocks.GetColor("_MainColor"));
+		Assert.Equal(LevelMaster._LevelSettings.Lava_Blocks_Color, LevelMaster.Lava_Blocks.GetColor("_MainColor"));
+		Assert.Equal(LevelMaster._LevelSettings.Cam_Color, Cam._Camera.backgroundColor);
+
+		LevelMaster.LevelIndex = 6;
+		SetProperty("LevelIndex", 6);
+		Frames(1);
+		Color before = LevelMaster.Blocks.GetColor("_MainColor");
+		Frames(50);
+		Assert.NotEqual(before, LevelMaster.Blocks.GetColor("_MainColor"));
+		Assert.NotEqual(LevelMaster._LevelSettings.Cam_Color, Cam._Camera.backgroundColor);
+	}
+
+	[Fact]
+	public void J16_VisitedRoomsAndSecretsMakeTheMap()
+	{
+		PlayOffline();
+		Frames(1);
+		Assert.Contains(Vector2.zero, IngameGui.LevelArray_Visited_Hash);
+		MainNetwork._PhotonView.RPC("Send_LevelArray_Visited", PhotonTargets.All, PhotonNetwork.player.ID, new Vector2[] { new Vector2(1, 0) }, new Vector2[] { new Vector2(1, 0) });
+		MainNetwork._PhotonView.RPC("Set_SomeSecretTaken", PhotonTargets.All, 0);
+		MainNetwork._PhotonView.RPC("SetVisitedLevels", PhotonTargets.All, new Vector2(2, 0));
+		Assert.Contains(Vector2.zero, IngameGui.LevelArray_SomeSecretTaken_Hash);
+		Assert.Equal("$$O", IngameGui.VisitedLevelsMap);
+	}
+
+	[Fact]
+	public void J22_OnlyTheLevelObjectsOfMyRoomAreActive()
+	{
+		PlayOffline();
+		NextLevel();
+		GameObject far = LevelMaster.LocalLevelObjects.First(g => g.transform.position.z > 50);
+		GameObject near = LevelMaster.LocalLevelObjects.First(g => g.transform.position.z < 50);
+		Assert.False(far.activeSelf);
+		Assert.True(near.activeSelf);
+
+		Object.DestroyImmediate(near);
+		int count = LevelMaster.LocalLevelObjects.Count;
+		MainNetwork.MyPlayer.position = new Vector3(0, 0, 100);
+		MainNetwork.SetLevelObjectsActive();
+		Assert.True(far.activeSelf);
+		Assert.Equal(count - 1, LevelMaster.LocalLevelObjects.Count);
+	}
+}
