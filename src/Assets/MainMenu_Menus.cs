@@ -138,7 +138,7 @@ public partial class MainMenu : MonoBehaviour
 		Title(150, MainNetwork.GameVersion, 30);
 		if (LevelMaster.Level_ID != -1)
 		{
-			if (Button(300, "Back to Game")) gameObject.SetActive(false);
+			if (Button(300, "Back to Game") && EnableAgainDelay < Time.time) gameObject.SetActive(false);
 			if (Button(400, "Settings")) DoSwitchMenu("Settings");
 			if (Button(500, "Leave Game"))
 			{
