@@ -127,3 +127,39 @@ public class LevelTests : GameTest
 		Assert.Equal(count - 1, LevelMaster.LocalLevelObjects.Count);
 	}
 }
+
+public class PlayerStatsTests : GameTest
+{
+	[Fact]
+	public void J28_StatsFromTheRoomItemsAndModifiersWithTheStatsTexts()
+	{
+		PlayOffline();
+		Seconds(6);
+		Player me = MainNetwork.MyPlayerScript;
+		PlayerStats stats = me._PlayerStats;
+		int id = MainNetwork.MyPlayerPhotonView.viewID;
+		short damageUp = (short)ItemList.ItemNameToID("DamageUp"), bigShots = (short)ItemList.ItemNameToID("BigShots");
+		me.FuriousStacks = 2;
+		SetProperty(id + "ItemList", new short[] { damageUp, bigShots, (short)ItemList.ItemNameToID("TutorialActiveItem") });
+
+		Assert.Equal((1 + 0.15f + 0.1f + 0.5f) * 2, stats.Damage, 4);
+		Assert.Equal(0.5f, stats.FireRate, 4);
+		Assert.True(stats.BigShots);
+		Assert.True(stats.HomingShots);
+		Assert.Equal(3, stats.ItemsCount);
+		Assert.Equal("TutorialActiveItem", stats.CurrentActiveItem);
+		Assert.Contains("Damage: 3.5 (x2)", stats.FullPlayerStats);
+		Assert.Contains("<color=#00CC00FF> +2.5</color>", stats.FullPlayerStats_New);
+
+		SetProperty(id + "Coins", -4);
+		SetProperty(id + "Health", 9);
+		Assert.Equal(0, stats.Coins);
+		Assert.Equal(3, stats.Health);
+		stats.SetStats(true);
+		Assert.Contains("+ BigShots", stats.FullPlayerStats);
+		Assert.Contains("Coins: 0", stats.FullPlayerStats);
+		Assert.Equal(-1f, IngameGui.PlayerStats_Rect.width);
+		Frames(1);
+		Assert.Contains(GUI.Drawn, d => d.text == stats.FullPlayerStats_New);
+	}
+}

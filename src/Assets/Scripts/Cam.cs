@@ -19,9 +19,13 @@ public class Cam : MonoBehaviour
 		_Blur = Blur;
 	}
 
-	void LateUpdate()
+	void Update()
 	{
 		_Camera.orthographicSize = minOrthographicSize;
+	}
+
+	void LateUpdate()
+	{
 		SlideOffset = Vector3.Lerp(SlideOffset, Vector3.zero, Time.deltaTime * 5);
 
 		Vector3 Shake = Vector3.zero;
