@@ -94,6 +94,13 @@ public partial class LevelMaster : MonoBehaviour
 
 		LevelIndex = _LevelIndex;
 		PhotonNetwork.Instantiate("Player", PlayerStartPoints[0], Quaternion.identity, 0, new object[] { PlayerPrefs.GetFloat("PlayerColor", MainNetwork.PlayerColor), PhotonNetwork.playerName != string.Empty ? PhotonNetwork.playerName : "P1", 0 });
+		for (int i = 1; i < MainNetwork.LocalPlayersEnabled.Length; i++)
+		{
+			if (MainNetwork.LocalPlayersEnabled[i])
+			{
+				PhotonNetwork.Instantiate("Player", PlayerStartPoints[0] + Vector3.right * i * 2, Quaternion.identity, 0, new object[] { Mathf.Repeat(PlayerPrefs.GetFloat("PlayerColor") + i * 0.25f, 1), "P" + (i + 1).ToString(), i });
+			}
+		}
 		MainNetwork.SetLevelObjectsActive();
 		MainNetwork.GameOverStats("LevelsAdvanced", LevelIndex > 0 ? 1 : 0);
 

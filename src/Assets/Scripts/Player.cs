@@ -85,6 +85,10 @@ public class Player : MonoBehaviour
 				hash.Add(_PhotonView.viewID + "CurrentLevel", Current_LevelSettings.Level_Pos);
 				PhotonNetwork.room.SetCustomProperties(hash);
 				MainNetwork._PhotonView.RPC("SetVisitedLevels", PhotonTargets.All, Current_LevelSettings.Level_Pos);
+				if (MainNetwork.MyPlayerScript == this)
+				{
+					MainNetwork.SetLevelObjectsActive();
+				}
 			}
 		}
 
