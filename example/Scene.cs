@@ -73,6 +73,7 @@ public static class Scene
 
 		Missile missile = Prefab("Missile", 0, typeof(Missile)).GetComponent<Missile>();
 		missile._ParticleTrail_Transform = missile._ParticleTrail.transform;
+		missile._ParticleTrail.gameObject.AddComponent<Missile_ParticleTrail>().Parent = missile.transform;
 		missile.SomersaultShots_Transform = missile.SomersaultShots_Renderer.transform;
 		missile.PiercingShots_Renderer.enabled = false;
 		missile.ShieldedShots_Renderer.enabled = false;

@@ -45,6 +45,13 @@ public abstract class GameTest : IDisposable
 		WaitForLevel();
 	}
 
+	// Every live component of that type in the scene.
+	protected static T[] All<T>()
+	{
+		System.Collections.Generic.List<GameObject> scene = (System.Collections.Generic.List<GameObject>)typeof(Engine).GetField("SceneObjects", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(System.Linq.Enumerable.Select(scene.ToArray(), g => g ? g.GetComponent<T>() : default(T)), c => c != null));
+	}
+
 	protected static object Property(string key) { return PhotonNetwork.room.CustomProperties[key]; }
 
 	protected static void SetProperty(string key, object value)

@@ -23,6 +23,7 @@ public class EnemyVars : MonoBehaviour
 	void Awake()
 	{
 		_PhotonView = GetComponent<PhotonView>();
+		gameObject.name = gameObject.name.Replace("(Clone)", string.Empty) + "_" + _PhotonView.viewID;
 		_Renderer = GetComponentsInChildren<Renderer>();
 		Zpos = Mathf.RoundToInt(transform.position.z / 100) * 100;
 		_LevelSettings = (LevelSettings)LevelMaster._LevelSettings_Hash[Zpos];
@@ -126,7 +127,7 @@ public class EnemyVars : MonoBehaviour
 			}
 			if (PloppingEnemy && PhotonNetwork.isMasterClient)
 			{
-				PhotonNetwork.InstantiateSceneObject(gameObject.name.Replace("(Clone)", string.Empty), transform.position, Quaternion.identity, 0, new object[] { "SpawnDelay:0.5" });
+				PhotonNetwork.InstantiateSceneObject(gameObject.name.Substring(0, gameObject.name.LastIndexOf('_')), transform.position, Quaternion.identity, 0, new object[] { "SpawnDelay:0.5" });
 			}
 			PhotonNetwork.Destroy(gameObject);
 		}
