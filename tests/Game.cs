@@ -10,17 +10,29 @@ public abstract class GameTest : IDisposable
 {
 	protected readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
-	protected GameTest() { Scene.Load(Path.Combine(SaveFolder, "data")); }
+	static readonly System.Collections.Generic.List<string> Errors = new System.Collections.Generic.List<string>();
+	static GameTest() { UnityEngine.Debug.Logged += m => { if (m.StartsWith("Exception") || m.Contains("no [PunRPC]")) Errors.Add(m); }; }
+
+	protected GameTest()
+	{
+		Scene.Load(Path.Combine(SaveFolder, "data"));
+		Errors.Clear();
+	}
 
 	public void Dispose()
 	{
 		Engine.Reset();
+		Errors.Clear();
 		if (Directory.Exists(SaveFolder)) Directory.Delete(SaveFolder, true);
 	}
 
 	protected static void Frames(int count, float deltaTime = 0.02f)
 	{
-		for (int i = 0; i < count; i++) Engine.Step(deltaTime);
+		for (int i = 0; i < count; i++)
+		{
+			Engine.Step(deltaTime);
+			Assert.Empty(Errors);
+		}
 	}
 
 	protected static void Seconds(float seconds) { Frames((int)System.Math.Ceiling(seconds / 0.02f)); }
@@ -64,8 +76,8 @@ public abstract class GameTest : IDisposable
 	protected static void Tap(KeyCode key)
 	{
 		Input.Press(key);
-		Engine.Step(0.02f);
+		Frames(1);
 		Input.Release(key);
-		Engine.Step(0.02f);
+		Frames(1);
 	}
 }

@@ -117,8 +117,7 @@ public class RoomTests : GameTest
 		KillAll(300);
 		KillAll(300);
 		Assert.True(Room(300).RewardsSpawned);
-		GameObject chest = GameObject.Find("ChestLarge(Clone)");
-		Assert.NotNull(chest);
+		Transform chest = All<Transform>().Single(t => t.name == "ChestLarge(Clone)" && t.position.z == 300);
 		Assert.Equal(Room(300).Portal_Boss.position.x + 17, chest.transform.position.x);
 		Assert.Equal(1f, chest.transform.position.y);
 		Assert.NotNull(GameObject.Find("ChatMsg(Clone)"));

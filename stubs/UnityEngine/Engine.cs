@@ -68,7 +68,8 @@ namespace UnityEngine
 			return m;
 		}
 
-		// Calls a message on one behaviour (with the arguments if the method takes them); IEnumerator results run as coroutines.
+		// Calls a message on one behaviour (with the arguments if the method takes them); IEnumerator results run as
+		// coroutines. An exception is logged and the frame goes on, as in Unity.
 		public static bool Call(MonoBehaviour mb, string name, params object[] args)
 		{
 			MethodInfo m = Find(mb.GetType(), name, args.Length);
@@ -77,7 +78,7 @@ namespace UnityEngine
 			if (m == null) return false;
 			object r;
 			try { r = m.Invoke(mb, use); }
-			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+			catch (TargetInvocationException e) { Debug.LogError("Exception: " + e.InnerException); return true; }
 			IEnumerator routine = r as IEnumerator;
 			if (routine != null) StartCoroutine(mb, routine);
 			return true;
@@ -162,7 +163,7 @@ namespace UnityEngine
 				IEnumerator top = c.m_Stack.Peek();
 				bool more;
 				try { more = top.MoveNext(); }
-				catch { Finish(c); throw; }
+				catch (Exception e) { Debug.LogError("Exception: " + e); Finish(c); return; }
 				if (!more) { c.m_Stack.Pop(); continue; }
 				object y = top.Current;
 				if (y is IEnumerator) { c.m_Stack.Push((IEnumerator)y); continue; }
