@@ -53,9 +53,7 @@ public static class ES3
 		using (XmlReader r = XmlReader.Create(new StringReader(xml))) return (T)new DataContractSerializer(typeof(T)).ReadObject(r);
 	}
 
-	public static T Load<T>(string key, T defaultValue, ES3Settings settings) { return KeyExists(key, settings) ? Load<T>(key, settings) : defaultValue; }
 	public static bool KeyExists(string key, ES3Settings settings) { return Read(settings).ContainsKey(key); }
-	public static void DeleteKey(string key, ES3Settings settings) { Dictionary<string, string> d = Read(settings); d.Remove(key); Write(settings, d); }
 
 	static Dictionary<string, string> Read(ES3Settings settings)
 	{

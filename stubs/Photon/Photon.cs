@@ -37,7 +37,6 @@ public class RoomOptions
 	public int EmptyRoomTtl;
 	public bool IsVisible = true;
 	public bool IsOpen = true;
-	public Hashtable CustomRoomProperties;
 }
 
 public class PhotonPlayer
@@ -61,8 +60,6 @@ public class RoomInfo
 	internal int PlayerTtl;
 	internal int NextActor = 1;
 	public int PlayerCount { get { return Actors.Count(a => !a.IsInactive); } }
-	public string name { get { return Name; } }
-	public int playerCount { get { return PlayerCount; } }
 }
 
 public class Room : RoomInfo
@@ -116,9 +113,7 @@ public static class PhotonNetwork
 	public static AuthenticationValues AuthValues;
 	public static int sendRateOnSerialize = 10;
 	public static bool autoCleanUpPlayerObjects = true;
-	public static bool autoJoinLobby = false;
 	public static string JoinRoom_LastRoomName = string.Empty;
-	public static CloudRegionCode Region = CloudRegionCode.none;
 	public static string playerName { get { return player.NickName; } set { player.NickName = value; } }
 
 	static PhotonNetwork() { Engine.BeforeUpdate += Service; }
@@ -136,14 +131,10 @@ public static class PhotonNetwork
 
 	public static ClientState connectionStateDetailed { get { return State; } }
 	public static bool connected { get { return State != ClientState.PeerCreated && State != ClientState.Disconnected; } }
-	public static bool inRoom { get { return State == ClientState.Joined; } }
-	public static bool insideLobby { get { return State == ClientState.JoinedLobby; } }
 	public static bool isMasterClient { get { return Offline && room == null || room != null && room.MasterClientId == player.ID; } }
 	public static double time { get { return Clock.Elapsed.TotalSeconds; } }
 	public static PhotonPlayer[] playerList { get { return room == null ? new PhotonPlayer[] { player } : room.Actors.Where(a => !a.IsInactive).ToArray(); } }
-	public static PhotonPlayer[] otherPlayers { get { return playerList.Where(p => !p.IsLocal).ToArray(); } }
 	public static int countOfPlayers { get { return (connected && !Offline ? 1 : 0) + PhotonServer.Rooms.Values.Sum(r => r.Actors.Count(a => !a.IsInactive && !a.IsLocal)); } }
-	public static int countOfRooms { get { return PhotonServer.Rooms.Count; } }
 	public static int GetPing() { return LastPing; }
 	static string UserId { get { return AuthValues != null ? AuthValues.UserId : "local"; } }
 
@@ -164,7 +155,6 @@ public static class PhotonNetwork
 	public static bool ConnectToRegion(CloudRegionCode region, string gameVersion)
 	{
 		if (connected) return false;
-		Region = region;
 		State = ClientState.ConnectingToMasterserver;
 		PingClock.Restart();
 		Later(() =>
@@ -173,11 +163,9 @@ public static class PhotonNetwork
 			LastPing = (int)PingClock.ElapsedMilliseconds;
 			State = ClientState.ConnectedToMaster;
 			Callback("OnConnectedToMaster");
-			if (autoJoinLobby) JoinLobby();
 		});
 		return true;
 	}
-	public static bool ConnectUsingSettings(string gameVersion) { return ConnectToRegion(CloudRegionCode.eu, gameVersion); }
 
 	public static void Disconnect()
 	{
@@ -226,7 +214,6 @@ public static class PhotonNetwork
 		{
 			if (!Offline && PhotonServer.Rooms.ContainsKey(roomName)) { Fail("OnPhotonCreateRoomFailed", 32766, "A game with the specified id already exist."); return; }
 			Room r = new Room { Name = roomName, MaxPlayers = options.MaxPlayers, IsVisible = options.IsVisible, IsOpen = options.IsOpen, PlayerTtl = options.PlayerTtl };
-			if (options.CustomRoomProperties != null) foreach (var p in options.CustomRoomProperties) r.CustomProperties[p.Key] = p.Value;
 			if (!Offline) PhotonServer.Rooms[roomName] = r;
 			Enter(r, null);
 			Callback("OnCreatedRoom");
@@ -361,13 +348,10 @@ public class PhotonView : MonoBehaviour
 	public object[] instantiationData;
 
 	public bool isMine { get { return owner == null ? PhotonNetwork.isMasterClient : owner.IsLocal && owner == PhotonNetwork.player; } }
-	public bool isSceneView { get { return owner == null; } }
-	public int ownerId { get { return owner == null ? 0 : owner.ID; } }
 
 	void Awake() { PhotonNetwork.Register(this); }
 
 	public static PhotonView Find(int viewID) { return PhotonNetwork.FindView(viewID); }
-	public static PhotonView Get(Component c) { return c.GetComponent<PhotonView>(); }
 
 	// Calls the [PunRPC] method of that name whose parameters take these arguments; on this single client
 	// the targets that include it run it at once.

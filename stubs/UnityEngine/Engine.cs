@@ -136,12 +136,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static IEnumerator InvokeLater(MonoBehaviour mb, string method, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Call(mb, method);
-		}
-
 		static void ResumeCoroutines(bool endOfFrame)
 		{
 			foreach (Coroutine c in Coroutines.ToArray())

@@ -10,7 +10,6 @@ using System.Reflection;
 namespace UnityEngine
 {
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 
 	public class Object
 	{
@@ -88,18 +87,11 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
-		public bool CompareTag(string t) { return tag == t; }
 
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in Engine.SceneObjects)
 				if (go.name == name && go.activeInHierarchy && !go.m_Destroyed) return go;
-			return null;
-		}
-		public static GameObject FindWithTag(string t)
-		{
-			foreach (GameObject go in Engine.SceneObjects)
-				if (go.tag == t && go.activeInHierarchy && !go.m_Destroyed) return go;
 			return null;
 		}
 	}
@@ -128,12 +120,6 @@ namespace UnityEngine
 			list.AddRange(t.gameObject.m_Components.OfType<T>());
 			foreach (Transform c in t.m_Children.ToArray()) Collect(c, list, inactive);
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parent) { T c = t.GetComponent<T>(); if (c != null) return c; }
-			return default(T);
-		}
-		public bool CompareTag(string t) { return m_GameObject.tag == t; }
 	}
 
 	public class Behaviour : Component
@@ -206,7 +192,6 @@ namespace UnityEngine
 		}
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public Vector3 position
 		{
@@ -221,14 +206,9 @@ namespace UnityEngine
 		public Vector3 lossyScale { get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); } }
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public void Translate(Vector3 v) { Translate(v, Space.Self); }
 		public void Translate(Vector3 v, Space space) { position += space == Space.World ? v : TransformDirection(v); }
-		public void Translate(float x, float y, float z, Space space) { Translate(new Vector3(x, y, z), space); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
 		public void Rotate(float x, float y, float z, Space space) { Rotate(new Vector3(x, y, z), space); }
 		public void Rotate(Vector3 euler, Space space)
 		{
@@ -236,7 +216,6 @@ namespace UnityEngine
 			if (space == Space.Self) localRotation = localRotation * q;
 			else rotation = q * rotation;
 		}
-		public void LookAt(Vector3 target) { Vector3 d = target - position; rotation = Quaternion.Euler(0, 0, Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg); }
 	}
 
 	public class YieldInstruction { }
@@ -259,12 +238,7 @@ namespace UnityEngine
 		internal List<Coroutine> m_Coroutines = new List<Coroutine>();
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string method) { return StartCoroutine((IEnumerator)GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null)); }
-		public void StopCoroutine(Coroutine c) { if (c != null) c.m_Done = true; }
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in m_Coroutines) if (c.m_Stack.Contains(routine)) c.m_Done = true; }
 		public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines) c.m_Done = true; }
-		public void Invoke(string method, float time) { StartCoroutine(Engine.InvokeLater(this, method, time)); }
-		public void SendMessage(string method, object value) { Engine.Call(this.gameObject, method, value); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
@@ -272,7 +246,6 @@ namespace UnityEngine
 	{
 		public static event Action<string> Logged;
 		public static void Log(object message) { if (Logged != null) Logged(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { Log(message); }
 	}
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
@@ -28,13 +27,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class Rigidbody : Component
-	{
-		public Vector3 velocity;
-		public bool isKinematic;
-		public bool useGravity = true;
-	}
-
 	public struct RaycastHit
 	{
 		public Vector3 point;
@@ -50,7 +42,6 @@ namespace UnityEngine
 		static LayerMask() { SetLayerName(0, "Default"); SetLayerName(1, "TransparentFX"); SetLayerName(2, "Ignore Raycast"); SetLayerName(4, "Water"); SetLayerName(5, "UI"); }
 		public static void SetLayerName(int layer, string name) { Names[layer] = name; }
 		public static int NameToLayer(string name) { return Array.IndexOf(Names, name); }
-		public static string LayerToName(int layer) { return Names[layer] ?? string.Empty; }
 		public static int GetMask(params string[] names)
 		{
 			int mask = 0;

@@ -15,14 +15,10 @@ namespace UnityEngine
 		static Stopwatch Clock = Stopwatch.StartNew();
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float timeScale = 1;
-		public static int frameCount { get; private set; }
 		public static float realtimeSinceStartup { get { return (float)Clock.Elapsed.TotalSeconds; } }
-		internal static void Advance(float dt) { deltaTime = dt * timeScale; time += deltaTime; frameCount++; }
-		internal static void Reset() { time = 0; deltaTime = 0; frameCount = 0; }
+		internal static void Advance(float dt) { deltaTime = dt; time += deltaTime; }
+		internal static void Reset() { time = 0; deltaTime = 0; }
 	}
-
-	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
 	public static class Application
 	{
@@ -31,7 +27,6 @@ namespace UnityEngine
 		public static bool isEditor = false;
 		public static bool isMobilePlatform = false;
 		public static int targetFrameRate = -1;
-		public static RuntimePlatform platform { get { return isMobilePlatform ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer; } }
 		public static void Quit() { Engine.Quit(); }
 	}
 
@@ -44,7 +39,6 @@ namespace UnityEngine
 			new Resolution { width = 1280, height = 720, refreshRate = 60 },
 			new Resolution { width = 1600, height = 1200, refreshRate = 60 },
 			new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
@@ -68,7 +62,7 @@ namespace UnityEngine
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public struct Touch { public Vector2 position; public TouchPhase phase; public int fingerId; }
+	public struct Touch { public Vector2 position; public TouchPhase phase; }
 
 	// Input whose state the host sets: Press/Release keys, mouse and touches before a frame.
 	public static class Input
@@ -76,18 +70,14 @@ namespace UnityEngine
 		static HashSet<KeyCode> Held = new HashSet<KeyCode>(), Down = new HashSet<KeyCode>(), Up = new HashSet<KeyCode>();
 		public static Vector3 mousePosition;
 		public static List<Touch> touches = new List<Touch>();
-		public static string inputString = string.Empty;
 
 		public static void Press(KeyCode k) { if (Held.Add(k)) Down.Add(k); }
 		public static void Release(KeyCode k) { if (Held.Remove(k)) Up.Add(k); }
-		internal static void EndFrame() { Down.Clear(); Up.Clear(); inputString = string.Empty; }
+		internal static void EndFrame() { Down.Clear(); Up.Clear(); }
 		public static void Reset() { Held.Clear(); EndFrame(); touches.Clear(); }
 
 		public static bool GetKey(KeyCode k) { return Held.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return Down.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return Up.Contains(k); }
-		public static bool GetMouseButton(int b) { return Held.Contains(KeyCode.Mouse0 + b); }
-		public static bool GetMouseButtonDown(int b) { return Down.Contains(KeyCode.Mouse0 + b); }
 		public static bool GetMouseButtonUp(int b) { return Up.Contains(KeyCode.Mouse0 + b); }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int i) { return touches[i]; }
@@ -126,9 +116,6 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0) { object v; return Data.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0) { object v; return Data.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object v; return Data.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
-		public static bool HasKey(string key) { return Data.ContainsKey(key); }
-		public static void DeleteKey(string key) { Data.Remove(key); Save(); }
-		public static void DeleteAll() { Data.Clear(); Save(); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
@@ -177,7 +164,6 @@ namespace UnityEngine
 			return o;
 		}
 		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-		public static Object Load(string path, Type type) { Object o = Load(path); return o != null && type.IsInstanceOfType(o) ? o : null; }
 
 		public static Object[] LoadAll(string path)
 		{
@@ -192,7 +178,6 @@ namespace UnityEngine
 				}
 			return Assets.Where(p => p.Key.StartsWith(prefix, StringComparison.Ordinal)).Select(p => p.Value).ToArray();
 		}
-		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path).OfType<T>().ToArray(); }
 		public static void UnloadUnusedAssets() { }
 	}
 }

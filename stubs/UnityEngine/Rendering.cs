@@ -7,8 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public class Shader : Object { }
-
 	public class Material : Object
 	{
 		Dictionary<string, object> Values = new Dictionary<string, object>();
@@ -20,7 +18,6 @@ namespace UnityEngine
 		public void SetVector(string n, Vector4 v) { Values[n] = v; }
 		public Color GetColor(string n) { object v; return Values.TryGetValue(n, out v) ? (Color)v : Color.white; }
 		public float GetFloat(string n) { object v; return Values.TryGetValue(n, out v) ? (float)v : 0; }
-		public Vector4 GetVector(string n) { object v; return Values.TryGetValue(n, out v) ? (Vector4)v : new Vector4(); }
 		internal override Object CloneAsset() { return new Material(this) { name = name + "(Clone)" }; }
 	}
 
@@ -62,8 +59,6 @@ namespace UnityEngine
 				return b;
 			}
 		}
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 		internal override Object CloneAsset()
 		{
 			Mesh m = (Mesh)ShallowCopy();
@@ -82,7 +77,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public int sortingOrder;
 		Material[] m_Materials = new Material[0];
 		bool m_Instanced;
 		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); m_Instanced = false; } }
@@ -112,24 +106,18 @@ namespace UnityEngine
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
-	public class SpriteRenderer : Renderer { public Color color = Color.white; }
 
 	public class TextMesh : Component
 	{
 		public string text = string.Empty;
 		public Color color = Color.white;
-		public float characterSize = 1;
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 	public class Camera : Behaviour
 	{
-		public static Camera main { get { GameObject g = GameObject.FindWithTag("MainCamera"); return g == null ? null : g.GetComponent<Camera>(); } }
 		public Color backgroundColor = Color.black;
 		public float orthographicSize = 5;
-		public bool orthographic = true;
 		public bool allowMSAA = true;
-		public float fieldOfView = 60;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		// Orthographic projection of the screen onto the plane in front of the camera.
 		public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -137,24 +125,15 @@ namespace UnityEngine
 			float h = orthographicSize * 2, w = h * aspect;
 			return transform.position + new Vector3((p.x / Screen.width - 0.5f) * w, (p.y / Screen.height - 0.5f) * h, p.z);
 		}
-		public Vector3 WorldToScreenPoint(Vector3 p)
-		{
-			float h = orthographicSize * 2, w = h * aspect;
-			Vector3 d = p - transform.position;
-			return new Vector3((d.x / w + 0.5f) * Screen.width, (d.y / h + 0.5f) * Screen.height, d.z);
-		}
 	}
 
 	public class ParticleSystem : Component
 	{
 		public Color startColor = Color.white;
 		public float startSize = 1;
-		public float startLifetime = 1;
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Emit(int count) { }
 		internal float m_RateOverDistance;
 		internal Burst[] m_Bursts = new Burst[0];
 		public EmissionModule emission { get { return new EmissionModule(this); } }
@@ -182,7 +161,6 @@ namespace UnityEngine
 		public int playCount;
 		public void Play() { isPlaying = true; playCount++; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c) { playCount++; }
 	}
 
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -231,7 +209,6 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public string name;
 		public float time;
-		public float speed = 1;
 		public WrapMode wrapMode;
 		public bool enabled;
 	}
@@ -263,7 +240,6 @@ namespace UnityEngine
 		public bool Play(string n) { AnimationState s = this[n]; if (s == null) return false; Playing = s; s.enabled = true; return true; }
 		public void Stop() { if (Playing != null) Playing.enabled = false; Playing = null; }
 		public void Rewind(string n) { AnimationState s = this[n]; if (s != null) s.time = 0; }
-		public bool IsPlaying(string n) { return Playing != null && Playing.name == n; }
 
 		// Applies the playing clip at its time to the transforms under this object.
 		public void Sample()
