@@ -4,11 +4,6 @@ using Xunit;
 
 public class ExplosionTests : GameTest
 {
-	static EnemyVars Enemy(Vector3 pos)
-	{
-		return PhotonNetwork.InstantiateSceneObject("snake", pos, Quaternion.identity, 0, new object[0]).GetComponent<EnemyVars>();
-	}
-
 	static Explosion Last() { return All<Explosion>().Last(); }
 
 	[Fact]

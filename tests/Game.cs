@@ -64,6 +64,12 @@ public abstract class GameTest : IDisposable
 		return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(System.Linq.Enumerable.Select(scene.ToArray(), g => g ? g.GetComponent<T>() : default(T)), c => c != null));
 	}
 
+	// A snake with no spawn delay, as the master spawns it.
+	protected static EnemyVars Enemy(Vector3 pos)
+	{
+		return PhotonNetwork.InstantiateSceneObject("snake", pos, Quaternion.identity, 0, new object[0]).GetComponent<EnemyVars>();
+	}
+
 	protected static object Property(string key) { return PhotonNetwork.room.CustomProperties[key]; }
 
 	protected static void SetProperty(string key, object value)

@@ -112,7 +112,7 @@ public class PickupTests : GameTest
 		net.RPC("DoDestroyObject", PhotonTargets.All, "Doomed");
 		Assert.Null(GameObject.Find("Doomed"));
 
-		GameObject enemy = PhotonNetwork.InstantiateSceneObject("snake", new Vector3(5, 3, 0), Quaternion.identity, 0, new object[0]);
+		GameObject enemy = Enemy(new Vector3(5, 3, 0)).gameObject;
 		int enemyID = enemy.GetComponent<PhotonView>().viewID;
 		net.RPC("UpdateEnemyPositionToNewPlayers", PhotonTargets.All, enemyID, new Vector3(8, 4, 0), Quaternion.Euler(0, 0, 90));
 		Assert.Equal(new Vector3(8, 4, 0), enemy.transform.position);

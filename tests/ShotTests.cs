@@ -5,11 +5,6 @@ using Xunit;
 
 public class ShotTests : GameTest
 {
-	static EnemyVars Enemy(Vector3 pos)
-	{
-		return PhotonNetwork.InstantiateSceneObject("snake", pos, Quaternion.identity, 0, new object[0]).GetComponent<EnemyVars>();
-	}
-
 	static Missile Fire(Vector3 from, Vector3 dir)
 	{
 		Missile missile = ((GameObject)Object.Instantiate(Resources.Load("Missile"), from, Quaternion.identity)).GetComponent<Missile>();
