@@ -102,7 +102,14 @@ public partial class LevelMaster : MonoBehaviour
 			}
 		}
 		MainNetwork.SetLevelObjectsActive();
-		MainNetwork.GameOverStats("LevelsAdvanced", LevelIndex > 0 ? 1 : 0);
+		if (LevelIndex == 0)
+		{
+			MainNetwork.ResetGameOverStats();
+		}
+		else
+		{
+			MainNetwork.GameOverStats("LevelsAdvanced", 1);
+		}
 
 		IsCurrentlyLoadingLevel = false;
 	}

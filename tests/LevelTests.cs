@@ -44,8 +44,10 @@ public class LevelTests : GameTest
 
 		MainNetwork.GenerateLevel(false, true);
 		Assert.Equal(-1, LevelMaster.Level_ID);
+		Assert.Equal(2, PlayerPrefs.GetInt("LevelsAdvanced"));
 		WaitForLevel();
 		Assert.Equal(0, (int)Property("LevelIndex"));
+		Assert.Equal(0, PlayerPrefs.GetInt("LevelsAdvanced"));
 	}
 
 	[Fact]
