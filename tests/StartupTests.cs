@@ -24,6 +24,7 @@ public class SettingsTests : GameTest
 	{
 		PlayerPrefs.SetString("SuddenRoomDisconnect", "2026,12,10,13,5,9");
 		PlayerPrefs.SetFloat("CameraZoom5", 40);
+		PlayerPrefs.Save();
 		Scene.Load(Path.Combine(SaveFolder, "data"));
 		Frames(1);
 		Assert.Equal(new System.DateTime(2026, 12, 10, 13, 5, 9), MainNetwork.SuddenRoomDisconnect);

@@ -206,6 +206,7 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			Broadcast("OnApplicationQuit");
+			PlayerPrefs.Save();
 			QuitRequested = true;
 		}
 

@@ -1,5 +1,6 @@
 // Stand-in for Unity's platform services (UnityEngine): Time, Application, Screen, Input, Cursor,
-// QualitySettings, PlayerPrefs (kept in a file under Application.persistentDataPath) and Resources
+// QualitySettings, PlayerPrefs (kept in a file under Application.persistentDataPath, written by Save and at
+// quit) and Resources
 // (assets the host registers, and text files under the output's Resources/ folder).
 using System;
 using System.Collections.Generic;
@@ -109,7 +110,7 @@ namespace UnityEngine
 		// Forgets the loaded values, so that the next call reads the file again (as a new start does).
 		public static void Reload() { Values = null; }
 
-		static void Set(string key, object value) { Data[key] = value; Save(); }
+		static void Set(string key, object value) { Data[key] = value; }
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
