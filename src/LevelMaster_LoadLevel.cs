@@ -48,12 +48,13 @@ public partial class LevelMaster : MonoBehaviour
 
 		// the seed picks the rooms, their colours and glitches
 		List<LevelData> Normal = new List<LevelData>();
-		LevelData Hub = null, Boss = null;
+		LevelData Hub = null, Boss = null, Final = null;
 		foreach (Object Level in Resources.LoadAll("Levels"))
 		{
 			LevelData Data = new LevelData(Level.name, ((TextAsset)Level).text);
 			if (Data.Event == "Hub") Hub = Data;
 			else if (Data.Event == "Boss") Boss = Data;
+			else if (Data.Event == "Final4") Final = Data;
 			else Normal.Add(Data);
 		}
 
@@ -62,6 +63,10 @@ public partial class LevelMaster : MonoBehaviour
 		if (_LevelIndex == 0)
 		{
 			Rooms.Add(Hub);
+		}
+		else if (_LevelIndex == 6)
+		{
+			Rooms.Add(Final);
 		}
 		else
 		{
@@ -77,6 +82,16 @@ public partial class LevelMaster : MonoBehaviour
 			if (_LevelIndex >= 1 && Settings.IsSpecialRoom == false && Random.value <= 0.3f)
 			{
 				Settings.Glitch = Glitches[Random.Range(0, Glitches.Length)];
+				if (Settings.Glitch == "ExtraEnemyWave" && Settings.EnemyList.Count > 0)
+				{
+					// one wave more: a copy of its last wave
+					List<Hashtable> ExtraWave = new List<Hashtable>();
+					foreach (Hashtable EnemyHash in Settings.EnemyList[Settings.EnemyList.Count - 1])
+					{
+						ExtraWave.Add((Hashtable)EnemyHash.Clone());
+					}
+					Settings.EnemyList.Add(ExtraWave);
+				}
 			}
 			if (Settings.IsSpecialRoom == false && Random.value <= 0.5f)
 			{

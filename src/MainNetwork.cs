@@ -1161,6 +1161,7 @@ public class MainNetwork : MonoBehaviour
 				IngameGui.LevelArray_SomeSecretTaken_Hash.Add(_LevelSettings.Level_Pos);
 			}
 		}
+		IngameGui.SetVisitedLevels();
 	}
 
 	[PunRPC]
@@ -1284,6 +1285,7 @@ public class MainNetwork : MonoBehaviour
 			{
 				IngameGui.LevelArray_SomeSecretTaken_Hash.Add(a);
 			}
+			IngameGui.SetVisitedLevels();
 		}
 	}
 

@@ -7,11 +7,12 @@ public class ExplosionTests : GameTest
 	static Explosion Last() { return All<Explosion>().Last(); }
 
 	[Fact]
-	public void J14_ExplosionsTakeTheirOptionsAndHurtEnemiesUnlessExplosiveLove()
+	public void J14_ExplosionsTakeTheirOptionsHurtEnemiesAndTheTeamUnlessExplosiveLove()
 	{
 		PlayOffline();
 		PhotonView net = MainNetwork._PhotonView;
 		int me = MainNetwork.MyPlayerPhotonView.viewID;
+		Vector3 start = MainNetwork.MyPlayer.position;
 		EnemyVars enemy = Enemy(new Vector3(12, 4, 0));
 		enemy.HP = 20;
 		Frames(1);
@@ -22,15 +23,27 @@ public class ExplosionTests : GameTest
 		Assert.Equal(Color.red, first._Color);
 		Frames(1);
 		Assert.Equal(18f, enemy.HP);
+		Assert.Equal(3, (int)Property(me + "Health"));
 		Assert.Equal(Vector3.one * 3, first.transform.localScale);
 		Assert.Equal(1.2f, first._AudioSource.pitch);
 		Assert.True(first._AudioSource.isPlaying);
 
-		SetProperty("ExplosiveLove", true);
+		net.RPC("DoExplode", PhotonTargets.All, me, start, 3f, 2f, 1f, 0f, 0f, true, 1f);
+		Frames(5);
+		Assert.Equal(2, (int)Property(me + "Health"));
+		Assert.True(MainNetwork.MyPlayerScript.HasTakenDamage);
+
+		net.RPC("DropItem", PhotonTargets.MasterClient, me, 0, "ExplosiveLove");
+		GameObject.Find("ItemNew(Clone)").transform.position = start;
+		Frames(2);
+		Assert.True((bool)Property("ExplosiveLove"));
+		MainNetwork.MyPlayer.position = new Vector3(12, 4, 0);
 		net.RPC("DoExplode", PhotonTargets.All, me, new Vector3(12, 4, 0), 3f, 2f, 1f, 0f, 0f, true, 1f);
 		Frames(1);
-		Assert.Equal(18f, enemy.HP);
+		Assert.Equal(16f, enemy.HP);
+		Assert.Equal(2, (int)Property(me + "Health"));
 		SetProperty("ExplosiveLove", null);
+		MainNetwork.MyPlayer.position = start;
 
 		net.RPC("DoExplodeNew", PhotonTargets.All, me, new Vector3(12, 4, 0), new[] { "Size:2", "Dmg:1", "Color:0.5", "DontPlaySound", "AudioPitch:0.8", "DontDoClusterBombs" });
 		Explosion options = Last();
@@ -40,11 +53,9 @@ public class ExplosionTests : GameTest
 		Assert.Equal(0.8f, options.AudioPitch);
 		Assert.Equal(0.2f, Cam.Shake_Timer);
 		Frames(1);
-		Assert.Equal(17f, enemy.HP);
+		Assert.Equal(14.5f, enemy.HP);
 
-		PlayerStats stats = MainNetwork.MyPlayerScript._PlayerStats;
-		stats.ExplosiveLove = true;
-		stats.ClusterBombs = true;
+		MainNetwork.MyPlayerScript._PlayerStats.ClusterBombs = true;
 		net.RPC("DoExplodeNew", PhotonTargets.All, me, new Vector3(12, 4, 0), new[] { "Dmg:2", "Color:0:0:1" });
 		Assert.Equal(3f, Last().Dmg);
 		Assert.Equal(new Color(0, 0, 1), Last()._Color);

@@ -89,13 +89,14 @@ public class LevelTests : GameTest
 		Assert.Equal(LevelMaster._LevelSettings.Lava_Blocks_Color, LevelMaster.Lava_Blocks.GetColor("_MainColor"));
 		Assert.Equal(LevelMaster._LevelSettings.Cam_Color, Cam._Camera.backgroundColor);
 
-		LevelMaster.LevelIndex = 6;
-		SetProperty("LevelIndex", 6);
-		Frames(1);
+		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "LevelIndex", 6 }, { "Level", 6 } });
+		WaitForLevel();
+		Assert.Equal("Final4", LevelMaster._LevelSettings.Event);
 		Color before = LevelMaster.Blocks.GetColor("_MainColor");
 		Frames(50);
 		Assert.NotEqual(before, LevelMaster.Blocks.GetColor("_MainColor"));
-		Assert.NotEqual(LevelMaster._LevelSettings.Cam_Color, Cam._Camera.backgroundColor);
+		Color sky = Cam._Camera.backgroundColor;
+		Assert.True(Mathf.Min(sky.r, Mathf.Min(sky.g, sky.b)) > 0.05f);
 	}
 
 	[Fact]
@@ -105,9 +106,10 @@ public class LevelTests : GameTest
 		Frames(1);
 		Assert.Contains(Vector2.zero, IngameGui.LevelArray_Visited_Hash);
 		MainNetwork._PhotonView.RPC("Send_LevelArray_Visited", PhotonTargets.All, PhotonNetwork.player.ID, new Vector2[] { new Vector2(1, 0) }, new Vector2[] { new Vector2(1, 0) });
+		Assert.Equal("O$", IngameGui.VisitedLevelsMap);
 		MainNetwork._PhotonView.RPC("Set_SomeSecretTaken", PhotonTargets.All, 0);
+		Assert.Equal("$$", IngameGui.VisitedLevelsMap);
 		MainNetwork._PhotonView.RPC("SetVisitedLevels", PhotonTargets.All, new Vector2(2, 0));
-		Assert.Contains(Vector2.zero, IngameGui.LevelArray_SomeSecretTaken_Hash);
 		Assert.Equal("$$O", IngameGui.VisitedLevelsMap);
 	}
 

@@ -90,11 +90,15 @@ public class PickupTests : GameTest
 		lying.transform.position = new Vector3(-100, 0, 0);
 		Assert.True(lying.CorruptItem_ResetStats);
 
-		MainNetwork._PhotonView.RPC("DoUltimateCorruption", PhotonTargets.All);
-		Assert.Equal(2, ((short[])Property(me + "ItemList")).Length);
+		short ultimate = (short)ItemList.ItemNameToID("UltimateCorruption");
+		MainNetwork._PhotonView.RPC("DropItem", PhotonTargets.MasterClient, me, (int)ultimate, string.Empty);
+		All<ItemNew>().Single(i => i.ItemID == ultimate).transform.position = MainNetwork.MyPlayer.position;
+		Frames(2);
+		Assert.True((bool)Property("UltimateCorruption"));
+		Assert.Equal(3, ((short[])Property(me + "ItemList")).Length);
 		Seconds(0.3f);
 		Assert.False(lying.CorruptItem_ResetStats);
-		Assert.Equal(new short[] { damageUp }, (short[])Property(me + "ItemList"));
+		Assert.Equal(new short[] { damageUp, ultimate }, (short[])Property(me + "ItemList"));
 		GameObject dropped = GameObject.Find("ItemNew(Clone)");
 		Assert.Equal(corrupt, dropped.GetComponent<ItemNew>().ItemID);
 

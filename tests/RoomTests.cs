@@ -18,11 +18,11 @@ public class RoomTests : GameTest
 		Frames(3);
 	}
 
-	// A level with my player in its first room, and the first wave there.
+	// A level with my player in its first room, and the first wave there; its rooms have no glitch.
 	static void EnterLevel()
 	{
 		PlayOffline();
-		MainNetwork.Seed = "rooms";
+		MainNetwork.Seed = "wave3";
 		NextLevel();
 		Frames(2);
 	}
@@ -70,11 +70,18 @@ public class RoomTests : GameTest
 	[Fact]
 	public void J6_WavesWithGlitchesGoldenEnemiesAndTwitchExtras()
 	{
-		EnterLevel();
+		PlayOffline();
+		MainNetwork.Seed = "wave2";
+		NextLevel();
+		Frames(2);
 		Assert.Equal(0, Room(0).EnemyWave);
 		KillAll(0);
 
 		LevelSettings next = Room(100);
+		Assert.Equal("ExtraEnemyWave", next.Glitch);
+		Assert.Equal(3, next.EnemyList.Count);
+		Assert.Equal(next.EnemyList[1].Select(e => e["Pos"]), next.EnemyList[2].Select(e => e["Pos"]));
+		Assert.Equal(2, Room(0).EnemyList.Count);
 		next.Glitch = "StrongerEnemies";
 		Twitch.IsActive = true;
 		int seed = Enumerable.Range(0, 1000).First(s => { Random.InitState(s); return Enumerable.Range(0, 4).All(i => Random.value <= 0.5f); });
@@ -96,6 +103,9 @@ public class RoomTests : GameTest
 		next.Glitch = "PloppingEnemies";
 		KillAll(100);
 		Assert.Equal(2, next.EnemyWave);
+		Assert.Equal(next.EnemyList[2].Count, next.EnemyCount);
+		KillAll(100);
+		Assert.Equal(3, next.EnemyWave);
 
 		GameObject golden = PhotonNetwork.InstantiateSceneObject("worm", new Vector3(10, 3, 100), Quaternion.identity, 0, new object[] { "GoldenAmulet_Timer:16", "PloppingEnemy" });
 		golden.GetComponent<EnemyVars>().DealDamage(100);
@@ -108,6 +118,10 @@ public class RoomTests : GameTest
 	public void J7_TheBossRewardDependsOnTheClearTime()
 	{
 		EnterLevel();
+		MainNetwork._PhotonView.RPC("DropItem", PhotonTargets.MasterClient, MainNetwork.MyPlayerPhotonView.viewID, 0, "GlitchChests");
+		GameObject.Find("ItemNew(Clone)").transform.position = MainNetwork.MyPlayer.position;
+		Frames(2);
+		Assert.True((bool)Property("GlitchChests"));
 		SetProperty("UnlockedMaxWorld", 5);
 		KillAll(0);
 		KillAll(0);

@@ -55,7 +55,16 @@ public class ItemNew : MonoBehaviour
 				{
 					hash.Add(Icon, Random.Range(0, 99999));
 				}
+				// items whose effect is the room's: read by DoExplode, SetCorruptItems and the chest reward
+				if (Icon == "ExplosiveLove" || Icon == "UltimateCorruption" || Icon == "GlitchChests")
+				{
+					hash.Add(Icon, true);
+				}
 				PhotonNetwork.room.SetCustomProperties(hash);
+				if (Icon == "UltimateCorruption")
+				{
+					MainNetwork._PhotonView.RPC("DoUltimateCorruption", PhotonTargets.All);
+				}
 				MainNetwork.GameOverStats("ItemsAquired", 1);
 				PhotonNetwork.Destroy(gameObject);
 				break;
