@@ -1,8 +1,9 @@
 // The host's frame loop: runs the scene in real time; the console is the screen (the texts that OnGUI drew,
 // shown when they change, the highlighted button marked '>') and the keyboard (arrows, Enter, Escape,
-// letters). With input from a pipe, each line names one key to press (Up, Down, Left, Right, Enter,
-// Escape, Space, Delete or a letter), one every half second; any other line just waits its half second. Ends on Ctrl-C, at the end of piped input,
-// or when the game quits.
+// letters; letters and digits are typed too). With input from a pipe, each line names one key to press (Up,
+// Down, Left, Right, Enter, Escape, Space, Delete or a letter) or types a text ("type abc"), one every half
+// second; any other line just waits its half second. Ends on Ctrl-C, at the end of piped input, or when the
+// game quits.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -21,13 +22,13 @@ public static class Program
 		Console.CancelKeyPress += (s, e) => { e.Cancel = true; Engine.Quit(); };
 		Scene.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PersistentData"));
 
-		Queue<KeyCode> keys = new Queue<KeyCode>();
+		Queue<string> keys = new Queue<string>();
 		bool piped = Console.IsInputRedirected, inputEnded = false;
 		if (piped)
 			new Thread(() =>
 			{
 				string line;
-				while ((line = Console.ReadLine()) != null) { KeyCode k; TryKey(line.Trim(), out k); lock (keys) keys.Enqueue(k); }
+				while ((line = Console.ReadLine()) != null) lock (keys) keys.Enqueue(line.Trim());
 				inputEnded = true;
 			}) { IsBackground = true }.Start();
 
@@ -42,13 +43,21 @@ public static class Program
 			if (piped)
 			{
 				lock (keys)
-					if (now >= nextPipedKey && keys.Count > 0) { held = keys.Dequeue(); nextPipedKey = now + 0.5; }
+					if (now >= nextPipedKey && keys.Count > 0)
+					{
+						string line = keys.Dequeue();
+						if (line.StartsWith("type ")) Input.inputString = line.Substring(5);
+						else TryKey(line, out held);
+						nextPipedKey = now + 0.5;
+					}
 				if (inputEnded && keys.Count == 0 && now >= nextPipedKey + 1) Engine.Quit();
 			}
 			else
 				while (Console.KeyAvailable)
 				{
 					ConsoleKeyInfo info = Console.ReadKey(true);
+					if (char.IsLetterOrDigit(info.KeyChar)) Input.inputString += info.KeyChar;
+					if (info.Key == ConsoleKey.Backspace) Input.inputString += "\b";
 					KeyCode k;
 					if (TryKey(info.Key == ConsoleKey.Spacebar ? "Space" : info.Key.ToString(), out k)) { if (held != KeyCode.None) Input.Release(held); held = k; }
 				}
@@ -76,7 +85,8 @@ public static class Program
 		return false;
 	}
 
-	// The texts OnGUI drew this frame, in order, each once, without rich-text tags.
+	// The texts OnGUI drew this frame, in order, each once, without rich-text tags; then the texts in the
+	// scene's TextMeshes (the messages over the players' heads).
 	static string Screen()
 	{
 		List<string> lines = new List<string>();
@@ -91,6 +101,8 @@ public static class Program
 			if (same < 0) lines.Add(line);
 			else if (highlighted) lines[same] = line;
 		}
+		foreach (TextMesh mesh in UnityEngine.Object.FindObjectsOfType<TextMesh>())
+			if (mesh.text != string.Empty) lines.Add("  " + mesh.text);
 		return string.Join("\n", lines);
 	}
 }

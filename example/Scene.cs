@@ -78,8 +78,11 @@ public static class Scene
 		missile.PiercingShots_Renderer.enabled = false;
 		missile.ShieldedShots_Renderer.enabled = false;
 		missile.SomersaultShots_Renderer.enabled = false;
+		missile._ParticleSnowFlake.playOnAwake = false;
+		missile.MoneyDamage_Particles.playOnAwake = false;
 		Missile_Explosion explo = Prefab("Missile_Explosion", 0, typeof(Missile_Explosion)).GetComponent<Missile_Explosion>();
 		explo.Explo_Transform = Child(explo.gameObject, "Explo", typeof(MeshFilter), typeof(MeshRenderer));
+		explo.ParticleCrit.playOnAwake = false;
 
 		foreach (string plain in new[] { "ChestSmall", "ChestMedium", "ChestLarge", "TNT", "JumpyMagicStick" })
 			Prefab(plain, 0, typeof(PhotonView));

@@ -30,16 +30,24 @@ public class LevelTests : GameTest
 	[Fact]
 	public void J3_GenerateLevelPicksARandomOrTypedSeedTheNextIndexOrTheReset()
 	{
-		PlayOffline();
-		int hubSeed = (int)Property("Level");
-		NextLevel();
-		Assert.Equal(1, (int)Property("LevelIndex"));
-		Assert.NotEqual(hubSeed, (int)Property("Level"));
-
-		MainNetwork.Seed = " glitch ";
-		NextLevel();
+		Frames(2);
+		Input.inputString = "glitcx";
+		Frames(1);
+		Input.inputString = "\bh ";
+		Frames(1);
+		Assert.Equal("glitch ", MainNetwork.Seed);
+		Assert.Contains(GUI.Drawn, d => d.text == "glitch ");
+		Tap(KeyCode.DownArrow);
+		Tap(KeyCode.Return);
+		WaitForLevel();
 		Assert.Equal("glitch".GetHashCode(), (int)Property("Level"));
 		Assert.Equal("glitch".GetHashCode(), MyFunctions.MyFunctions.Seed);
+
+		MainNetwork.Seed = string.Empty;
+		NextLevel();
+		Assert.Equal(1, (int)Property("LevelIndex"));
+		Assert.NotEqual("glitch".GetHashCode(), (int)Property("Level"));
+		NextLevel();
 		Assert.Equal(2, (int)Property("LevelIndex"));
 
 		MainNetwork.GenerateLevel(false, true);

@@ -28,6 +28,7 @@ public class MenuTests : GameTest
 		Assert.Equal(1, MainNetwork.ButtonClick.playCount);
 		Frames(1);
 		Assert.Contains("Master Volume: 50%", Texts());
+		Assert.DoesNotContain("Debug: Off", Texts());
 
 		Assert.Equal("1280x720 16/9", Highlighted);
 		for (int i = 0; i < Screen.resolutions.Length; i++) Tap(KeyCode.DownArrow);

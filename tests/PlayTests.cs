@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,7 +8,23 @@ public class PlayTests : GameTest
 	[Fact]
 	public void J23_PauseFullScreenCursorEscapeHiddenRoomAndDebugDelete()
 	{
+		Directory.CreateDirectory(SaveFolder);
+		File.WriteAllText(Path.Combine(SaveFolder, "debug.txt"), string.Empty);
+		Application.dataPath = SaveFolder;
+		Scene.Load(Path.Combine(SaveFolder, "data"));
+		Application.dataPath = System.AppDomain.CurrentDomain.BaseDirectory;
 		Frames(1);
+		for (int i = 0; i < 3; i++) Tap(KeyCode.DownArrow);
+		Tap(KeyCode.Return);
+		for (int i = 0; i < Screen.resolutions.Length + 3; i++) Tap(KeyCode.DownArrow);
+		Assert.Contains(GUI.Drawn, d => d.text == "Super Strong: Off");
+		Tap(KeyCode.Return);
+		Tap(KeyCode.DownArrow);
+		Tap(KeyCode.Return);
+		Assert.True(MainNetwork.Debug);
+		Assert.True(MainNetwork.DebugSuperStrong);
+		Tap(KeyCode.Escape);
+
 		GameObject cursor = MainNetwork._MouseCursor;
 		Assert.True(cursor.activeSelf);
 		PlayOffline();
@@ -32,7 +49,6 @@ public class PlayTests : GameTest
 		Assert.False(MainNetwork.GamePaused);
 
 		NextLevel();
-		MainNetwork.Debug = true;
 		Frames(3);
 		LevelSettings room = MainNetwork.MyPlayerScript.Current_LevelSettings;
 		Assert.True(room.EnemyCount > 0);

@@ -174,9 +174,11 @@ public class ShotTests : GameTest
 		missile.Range = 3;
 		Frames(2);
 		Transform trail = missile._ParticleTrail_Transform;
+		Assert.True(missile._ParticleTrail.isPlaying);
 		Frames(10);
 		Assert.True(missile == null);
 		Assert.True(trail != null);
+		Assert.False(trail.GetComponent<ParticleSystem>().isPlaying);
 		Seconds(1.6f);
 		Assert.True(trail == null);
 
@@ -205,6 +207,7 @@ public class ShotTests : GameTest
 		PoisonShots cloud = GameObject.Find("PoisonShots(Clone)").GetComponent<PoisonShots>();
 		Assert.True(cloud.isMine);
 		Seconds(1);
+		Assert.True(cloud.Particles.isPlaying);
 		Assert.True(cloud.transform.position.y > 4.9f);
 		Assert.True(a.HP + b.HP < 12);
 		Assert.Equal(0, (12 - a.HP - b.HP) % 0.8f, 3);

@@ -70,5 +70,11 @@ public class SettingsTests : GameTest
 
 		PhotonNetwork.LeaveRoom();
 		Assert.Equal(string.Empty, PlayerPrefs.GetString("ConnectedRoom"));
+
+		PhotonNetwork.offlineMode = true;
+		Frames(2);
+		Assert.Equal("Off", PlayerPrefs.GetString("ConnectedRoom"));
+		PhotonNetwork.Disconnect();
+		Assert.Equal(string.Empty, PlayerPrefs.GetString("ConnectedRoom"));
 	}
 }

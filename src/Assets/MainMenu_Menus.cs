@@ -160,6 +160,12 @@ public partial class MainMenu : MonoBehaviour
 		}
 		if (Button(500, "Settings")) DoSwitchMenu("Settings");
 		if (Button(600, "Quit")) Application.Quit();
+
+		// a typed seed (MainNetwork.Seed) builds the same levels every time
+		Title(720, "Seed (empty for a random one)", 30);
+		MyBox(new Rect(760, 770, 400, 60), new Color(0, 0, 0, 0.5f));
+		GUI.color = Color.white;
+		MainNetwork.Seed = GUI.TextField(new Rect(770, 775, 380, 50), MainNetwork.Seed);
 	}
 
 	void Menu_Regions()
@@ -274,7 +280,18 @@ public partial class MainMenu : MonoBehaviour
 		VolumeButton(y, "Master", "GlobalVolume_v4");
 		VolumeButton(y + 70, "Music", "MusicVolume_v4");
 		VolumeButton(y + 140, "Sound", "SoundVolume_v4");
+		if (MainNetwork.AllowDebug)
+		{
+			if (Button(y + 230, "Debug: " + OnOff(MainNetwork.Debug))) MainNetwork.Debug = !MainNetwork.Debug;
+			if (Button(y + 300, "Super Strong: " + OnOff(MainNetwork.DebugSuperStrong))) MainNetwork.DebugSuperStrong = !MainNetwork.DebugSuperStrong;
+		}
 		if (Button(900, "Back")) DoSwitchMenu("Main");
+	}
+
+	static string OnOff(bool Value)
+	{
+		if (Value) return "On";
+		return "Off";
 	}
 
 	void VolumeButton(float y, string Group, string PrefsKey)

@@ -169,11 +169,13 @@ public static class PhotonNetwork
 
 	public static void Disconnect()
 	{
-		if (room != null) LeaveRoomNow(true);
+		bool inRoom = room != null;
+		if (inRoom) LeaveRoomNow(true);
 		Offline = false;
 		Pending.Clear();
 		bool was = connected;
 		State = ClientState.PeerCreated;
+		if (inRoom) Callback("OnLeftRoom");
 		if (was) Callback("OnDisconnectedFromPhoton");
 	}
 

@@ -29,6 +29,12 @@ namespace UnityEngine
 		public static void Destroy(Object o, float t) { if (!IsNull(o)) Engine.DestroyLater(o, t); }
 		public static void DestroyImmediate(Object o) { if (!IsNull(o)) Engine.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o) { }
+		public static T[] FindObjectsOfType<T>() where T : Component
+		{
+			List<T> found = new List<T>();
+			foreach (GameObject go in Engine.SceneObjects) if (go.activeInHierarchy) found.AddRange(go.GetComponents<T>());
+			return found.ToArray();
+		}
 
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, position, rotation, null); }

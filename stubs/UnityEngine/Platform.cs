@@ -71,10 +71,11 @@ namespace UnityEngine
 		static HashSet<KeyCode> Held = new HashSet<KeyCode>(), Down = new HashSet<KeyCode>(), Up = new HashSet<KeyCode>();
 		public static Vector3 mousePosition;
 		public static List<Touch> touches = new List<Touch>();
+		public static string inputString = string.Empty;
 
 		public static void Press(KeyCode k) { if (Held.Add(k)) Down.Add(k); }
 		public static void Release(KeyCode k) { if (Held.Remove(k)) Up.Add(k); }
-		internal static void EndFrame() { Down.Clear(); Up.Clear(); }
+		internal static void EndFrame() { Down.Clear(); Up.Clear(); inputString = string.Empty; }
 		public static void Reset() { Held.Clear(); EndFrame(); touches.Clear(); }
 
 		public static bool GetKey(KeyCode k) { return Held.Contains(k); }

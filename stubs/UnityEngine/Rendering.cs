@@ -131,9 +131,12 @@ namespace UnityEngine
 	{
 		public Color startColor = Color.white;
 		public float startSize = 1;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		// As in Unity, a particle system plays from its start unless its prefab says otherwise.
+		public bool playOnAwake = true;
+		bool? m_Playing;
+		public bool isPlaying { get { return m_Playing ?? playOnAwake; } }
+		public void Play() { m_Playing = true; }
+		public void Stop() { m_Playing = false; }
 		internal float m_RateOverDistance;
 		internal Burst[] m_Bursts = new Burst[0];
 		public EmissionModule emission { get { return new EmissionModule(this); } }
