@@ -31,9 +31,9 @@ public class ES3Settings
 
 public static class ES3
 {
-	public enum EncryptionType { None, AES }
-	public enum Location { File, PlayerPrefs, Memory, Resources, Cache }
-	public enum Directory { PersistentDataPath, DataPath }
+	public enum EncryptionType { AES }
+	public enum Location { File }
+	public enum Directory { PersistentDataPath }
 
 	static readonly byte[] Salt = Encoding.UTF8.GetBytes("ES3.Stand-in.Salt");
 

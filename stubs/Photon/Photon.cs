@@ -17,13 +17,12 @@ namespace ExitGames.Client.Photon
 	{
 		public new object this[object key] { get { object v; return TryGetValue(key, out v) ? v : null; } set { base[key] = value; } }
 		public Hashtable() { }
-		public Hashtable(IDictionary<object, object> d) : base(d) { }
 	}
 }
 
-public enum ClientState { Uninitialized, PeerCreated, Authenticating, ConnectingToMasterserver, ConnectedToMaster, JoinedLobby, Joining, Joined, Leaving, Disconnected }
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
-public enum CloudRegionCode { eu, us, asia, jp, au, none }
+public enum ClientState { PeerCreated, ConnectingToMasterserver, ConnectedToMaster, JoinedLobby, Joining, Joined, Leaving, Disconnected }
+public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
+public enum CloudRegionCode { eu, us, jp }
 
 [AttributeUsage(AttributeTargets.Method)] public class PunRPC : Attribute { }
 

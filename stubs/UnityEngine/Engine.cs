@@ -84,11 +84,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static void Call(GameObject go, string name, params object[] args)
-		{
-			foreach (MonoBehaviour mb in go.m_Components.OfType<MonoBehaviour>().ToArray()) Call(mb, name, args);
-		}
-
 		// Sends a message to every active behaviour in the scene (as Photon's callbacks reach every MonoBehaviour).
 		public static void Broadcast(string name, params object[] args)
 		{

@@ -37,9 +37,9 @@ namespace UnityEngine
 		public static int height = 1080;
 		public static bool fullScreen = false;
 		public static Resolution[] resolutions = new Resolution[] {
-			new Resolution { width = 1280, height = 720, refreshRate = 60 },
-			new Resolution { width = 1600, height = 1200, refreshRate = 60 },
-			new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
+			new Resolution { width = 1280, height = 720 },
+			new Resolution { width = 1600, height = 1200 },
+			new Resolution { width = 1920, height = 1080 } };
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
@@ -53,16 +53,13 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		None = 0, Return = 13, Escape = 27, Space = 32,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-		Mouse0 = 323, JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4,
-		JoystickButton5, JoystickButton6, JoystickButton7
+		Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, LeftAlt = 308,
+		Mouse0 = 323, JoystickButton1 = 331, JoystickButton7 = 337
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 	public struct Touch { public Vector2 position; public TouchPhase phase; }
 
 	// Input whose state the host sets: Press/Release keys, mouse and touches before a frame.

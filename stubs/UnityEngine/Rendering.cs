@@ -23,7 +23,7 @@ namespace UnityEngine
 
 	public class Texture : Object { public int width = 64, height = 64; }
 	public class Texture2D : Texture { public Texture2D(int w, int h) { width = w; height = h; } }
-	public enum RenderTextureFormat { ARGB32, Default }
+	public enum RenderTextureFormat { ARGB32 }
 	public class RenderTexture : Texture
 	{
 		public RenderTexture(int w, int h, int depth, RenderTextureFormat format) { width = w; height = h; }
@@ -71,7 +71,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public class Renderer : Component
@@ -90,7 +89,6 @@ namespace UnityEngine
 			}
 			set { sharedMaterial = value; m_Instanced = true; }
 		}
-		public Material[] materials { get { Material m = material; return sharedMaterials; } set { sharedMaterials = value; m_Instanced = true; } }
 		public Bounds bounds
 		{
 			get
@@ -154,19 +152,16 @@ namespace UnityEngine
 		}
 	}
 
-	public class AudioClip : Object { public float length = 1; }
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public float pitch = 1, volume = 1;
-		public bool loop;
+		public float pitch = 1;
 		public bool isPlaying { get; private set; }
 		public int playCount;
 		public void Play() { isPlaying = true; playCount++; }
 		public void Stop() { isPlaying = false; }
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0 }
 
 	public struct Keyframe
 	{
@@ -178,7 +173,6 @@ namespace UnityEngine
 	{
 		public Keyframe[] keys;
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys.OrderBy(k => k.time).ToArray(); }
-		public int length { get { return keys.Length; } }
 		// Linear between keys, held before the first and after the last.
 		public float Evaluate(float t)
 		{
@@ -238,8 +232,6 @@ namespace UnityEngine
 				return s;
 			}
 		}
-		public bool isPlaying { get { return Playing != null; } }
-		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string n) { AnimationState s = this[n]; if (s == null) return false; Playing = s; s.enabled = true; return true; }
 		public void Stop() { if (Playing != null) Playing.enabled = false; Playing = null; }
 		public void Rewind(string n) { AnimationState s = this[n]; if (s != null) s.time = 0; }
