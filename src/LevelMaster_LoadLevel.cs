@@ -4,7 +4,7 @@ using UnityEngine;
 
 public partial class LevelMaster : MonoBehaviour
 {
-	static readonly string[] Glitches = new string[] { "StrongerEnemies", "PloppingEnemies", "ExtraEnemyWave" };
+	static string[] Glitches = new string[] { "StrongerEnemies", "PloppingEnemies", "ExtraEnemyWave" };
 
 	// -1: the reset (all removed, the run's room properties cleared). Else the level of that seed.
 	IEnumerator LoadLevel(int _Level)
@@ -108,7 +108,12 @@ public partial class LevelMaster : MonoBehaviour
 		Random.InitState(Mathf.RoundToInt(Time.realtimeSinceStartup * 10));
 
 		LevelIndex = _LevelIndex;
-		PhotonNetwork.Instantiate("Player", PlayerStartPoints[0], Quaternion.identity, 0, new object[] { PlayerPrefs.GetFloat("PlayerColor", MainNetwork.PlayerColor), PhotonNetwork.playerName != string.Empty ? PhotonNetwork.playerName : "P1", 0 });
+		string PlayerName = "P1";
+		if (PhotonNetwork.playerName != string.Empty)
+		{
+			PlayerName = PhotonNetwork.playerName;
+		}
+		PhotonNetwork.Instantiate("Player", PlayerStartPoints[0], Quaternion.identity, 0, new object[] { PlayerPrefs.GetFloat("PlayerColor", MainNetwork.PlayerColor), PlayerName, 0 });
 		for (int i = 1; i < MainNetwork.LocalPlayersEnabled.Length; i++)
 		{
 			if (MainNetwork.LocalPlayersEnabled[i])
@@ -154,7 +159,12 @@ public partial class LevelMaster : MonoBehaviour
 			{
 				GameObject MeshObject = new GameObject(Materials[type].name);
 				MeshObject.transform.parent = Room.transform;
-				MeshObject.transform.localPosition = Vector3.forward * (type == 1 ? 2 : 0);
+				Vector3 Depth = Vector3.zero;
+				if (type == 1)
+				{
+					Depth = Vector3.forward * 2;
+				}
+				MeshObject.transform.localPosition = Depth;
 				MeshObject.AddComponent<MeshFilter>().sharedMesh = _Mesh;
 				MeshObject.AddComponent<MeshRenderer>().sharedMaterial = Materials[type];
 				if (type == 0) MyFunctions.MyFunctions.AddOutlines(MeshObject.GetComponent<Renderer>(), Settings.Blocks_Color);
@@ -181,10 +191,21 @@ public partial class LevelMaster : MonoBehaviour
 		int EnemyID = 0;
 		foreach (KeyValuePair<char, Vector2> Enemy in Data.Enemies)
 		{
-			int Wave = char.IsUpper(Enemy.Key) ? 1 : 0;
+			int Wave = 0;
+			if (char.IsUpper(Enemy.Key))
+			{
+				Wave = 1;
+			}
 			while (Settings.EnemyList.Count <= Wave) Settings.EnemyList.Add(new List<Hashtable>());
 			Hashtable EnemyHash = new Hashtable();
-			EnemyHash.Add("Name", char.ToLower(Enemy.Key) == 'w' ? "worm" : "snake");
+			if (char.ToLower(Enemy.Key) == 'w')
+			{
+				EnemyHash.Add("Name", "worm");
+			}
+			else
+			{
+				EnemyHash.Add("Name", "snake");
+			}
 			EnemyHash.Add("EnemyID", EnemyID++);
 			EnemyHash.Add("Pos", new Vector3(Enemy.Value.x, Enemy.Value.y, Zpos));
 			EnemyHash.Add("GameObject", null);
@@ -216,8 +237,12 @@ public partial class LevelMaster : MonoBehaviour
 				int Start = x;
 				int Next;
 				while (Grid.TryGetValue(new Vector2(x + 1, y), out Next) && Next == type) x++;
-				GameObject Collider = AddMarker(type == 0 ? "Collider" : "Lava", new Vector2((Start + x) / 2f, y), Room);
-				Collider.layer = type == 0 ? 0 : LayerMask.NameToLayer("Lava");
+				GameObject Collider = AddMarker("Collider", new Vector2((Start + x) / 2f, y), Room);
+				if (type == 2)
+				{
+					Collider.name = "Lava";
+					Collider.layer = LayerMask.NameToLayer("Lava");
+				}
 				Collider.AddComponent<BoxCollider>().size = new Vector3(x - Start + 1, 1, 10);
 			}
 		}

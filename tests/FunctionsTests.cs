@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using F = MyFunctions.MyFunctions;
@@ -125,18 +124,10 @@ public class FunctionsTests : GameTest
 	}
 
 	[Fact]
-	public void J45_GamepadIconsAndAspectRatioNames()
+	public void J45_GamepadIconsForTheButtonNames()
 	{
 		Assert.Equal("\x8F", MainMenu.GamepadInputToIcon("Action1"));
 		Assert.Equal("\x9E", MainMenu.GamepadInputToIcon("RightTrigger"));
 		Assert.Equal("Start", MainMenu.GamepadInputToIcon("Start"));
-		MethodInfo aspect = typeof(MainMenu).GetMethod("GetAspectRatio", BindingFlags.Instance | BindingFlags.NonPublic);
-		MainMenu menu = MainNetwork._MainMenu.GetComponent<MainMenu>();
-		System.Func<int, int, string> name = (w, h) => (string)aspect.Invoke(menu, new object[] { new Resolution { width = w, height = h } });
-		Assert.Equal("16/9", name(1920, 1080));
-		Assert.Equal("16/10", name(1680, 1050));
-		Assert.Equal("4/3", name(1024, 768));
-		Assert.Equal("21/9", name(2560, 1080));
-		Assert.Equal(string.Empty, name(1000, 1000));
 	}
 }

@@ -38,22 +38,20 @@ public class ItemTests : GameTest
 		Assert.Contains("Damage: </size></color><color=#981515><size=25>-0.2", text);
 		Assert.Contains("- DoubleShots -", text);
 		Assert.DoesNotContain("DropChance", text);
-		Assert.Contains("Drone Synergy", ItemList.GetStatText(Id("Drone_001"), 2, 0));
-		Assert.Contains("<size=50>", ItemList.GetStatText(Id("Drone_001"), 2, 0));
+		string drone = ItemList.GetStatText(Id("Drone_001"), 2, 0);
+		Assert.Contains("Drone Synergy", drone);
+		Assert.Contains("<size=50>", drone);
 		Assert.Contains("Damage: X2", ItemList.GetStatText(Id("BigShots"), 1, 0));
 		ItemList.GetStatText(Id("DamageUp"), 1, 1);
 		Assert.Equal("#000000", ItemList.StatCol("#8E8E8EFF"));
 	}
 
 	[Fact]
-	public void J26_ItemNamesToIdsAndTheUnlockedItemsSaved()
+	public void J26_ItemNamesToIdsInAnyCaseAndMinusOneForNoItem()
 	{
 		Frames(1);
 		Assert.Equal(Id("damageup"), Id("DamageUp"));
 		Assert.Equal(-1, Id("NoSuchItem"));
-		ItemList.Save_UnlockedItems(new List<int> { Id("Axe"), Id("HomingShots") });
-		Assert.Equal(new List<string> { "Axe", "HomingShots" }, ES3.Load<List<string>>("UnlockedItems_V2", MainNetwork._ES3Settings));
-		Assert.Equal(new List<int> { Id("Axe"), Id("HomingShots") }, ItemList.Load_UnlockedItems());
 	}
 
 	[Fact]

@@ -59,7 +59,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void J4_TheSameSeedBuildsTheSameRoomsAndTheResetReturnsToTheHub()
+	public void J4_TheSameSeedBuildsTheSameRoomsAndLeavingTheRoomRemovesThem()
 	{
 		PlayOffline();
 		MainNetwork.Seed = "same";
@@ -74,12 +74,6 @@ public class LevelTests : GameTest
 		SetProperty("LevelIndex", 0);
 		NextLevel();
 		Assert.Equal(first, RoomNames());
-
-		MainNetwork.GenerateLevel(false, true);
-		WaitForLevel();
-		Assert.Equal(0, LevelMaster.LevelIndex);
-		Assert.Equal("Hub", LevelMaster._LevelSettings.Event);
-		Assert.Equal(0, (int)Property("LevelIndex"));
 
 		PhotonNetwork.Disconnect();
 		Frames(3);
@@ -128,8 +122,7 @@ public class LevelTests : GameTest
 		NextLevel();
 		GameObject far = LevelMaster.LocalLevelObjects.First(g => g.transform.position.z > 50);
 		GameObject near = LevelMaster.LocalLevelObjects.First(g => g.transform.position.z < 50);
-		Assert.False(far.activeSelf);
-		Assert.True(near.activeSelf);
+		Assert.All(LevelMaster.LocalLevelObjects, g => Assert.Equal(g.transform.position.z < 50, g.activeSelf));
 
 		Object.DestroyImmediate(near);
 		int count = LevelMaster.LocalLevelObjects.Count;

@@ -48,8 +48,8 @@ public partial class MainMenu : MonoBehaviour
 	float RoomError_DoesNotExist = 0;
 	float RoomError_RandomFail = 0;
 
-	static readonly Vector2[] Center = new Vector2[] { new Vector2(-0.5f, 0) };
-	static readonly Vector2[] CenterArrows = new Vector2[] { new Vector2(-0.5f, 0), new Vector2(-1, 0), new Vector2(1, 0) };
+	static Vector2[] Center = new Vector2[] { new Vector2(-0.5f, 0) };
+	static Vector2[] CenterArrows = new Vector2[] { new Vector2(-0.5f, 0), new Vector2(-1, 0), new Vector2(1, 0) };
 
 	void Update()
 	{
@@ -170,7 +170,14 @@ public partial class MainMenu : MonoBehaviour
 
 	void Menu_Regions()
 	{
-		Title(150, IsPingingServers ? "Pinging servers..." : "Choose a region", 30);
+		if (IsPingingServers)
+		{
+			Title(150, "Pinging servers...", 30);
+		}
+		else
+		{
+			Title(150, "Choose a region", 30);
+		}
 		if (Button(300, "Europe  " + PingText(EU_Ping, EU_PlayerCount))) StartCoroutine(ConnectToRegion(CloudRegionCode.eu));
 		if (Button(400, "USA  " + PingText(US_Ping, US_PlayerCount))) StartCoroutine(ConnectToRegion(CloudRegionCode.us));
 		if (Button(500, "Japan  " + PingText(JP_Ping, JP_PlayerCount))) StartCoroutine(ConnectToRegion(CloudRegionCode.jp));
@@ -184,7 +191,11 @@ public partial class MainMenu : MonoBehaviour
 
 	static string PingText(int Ping, int PlayerCount)
 	{
-		return Ping >= 999 ? "(...)" : "(" + Ping + " ms, " + PlayerCount + " players)";
+		if (Ping >= 999)
+		{
+			return "(...)";
+		}
+		return "(" + Ping + " ms, " + PlayerCount + " players)";
 	}
 
 	IEnumerator ConnectToRegion(CloudRegionCode Region)
@@ -247,11 +258,21 @@ public partial class MainMenu : MonoBehaviour
 
 	void Menu_OnlineLobby()
 	{
-		Title(150, PhotonNetwork.room == null ? string.Empty : PhotonNetwork.room.Name, 30);
+		if (PhotonNetwork.room != null)
+		{
+			Title(150, PhotonNetwork.room.Name, 30);
+		}
 		float y = 250;
 		foreach (PhotonPlayer _PhotonPlayer in PhotonNetwork.playerList)
 		{
-			Title(y, _PhotonPlayer.NickName == string.Empty ? "Player " + _PhotonPlayer.ID : _PhotonPlayer.NickName, 40);
+			if (_PhotonPlayer.NickName == string.Empty)
+			{
+				Title(y, "Player " + _PhotonPlayer.ID, 40);
+			}
+			else
+			{
+				Title(y, _PhotonPlayer.NickName, 40);
+			}
 			y += 60;
 		}
 		if (PhotonNetwork.isMasterClient && Button(650, "Start Game"))
@@ -300,7 +321,15 @@ public partial class MainMenu : MonoBehaviour
 		int Clicked = MyButton(new Vector2[] { new Vector2(960, y) }, new string[] { Group + " Volume: " + Mathf.RoundToInt(Volume * 100) + "%", "<", ">" }, 45, Color.white, CenterArrows, true);
 		if (Clicked == 1 || Clicked == 2)
 		{
-			Volume = Mathf.Clamp01(Mathf.Round((Volume + (Clicked == 1 ? -0.1f : 0.1f)) * 10) / 10);
+			if (Clicked == 1)
+			{
+				Volume -= 0.1f;
+			}
+			else
+			{
+				Volume += 0.1f;
+			}
+			Volume = Mathf.Clamp01(Mathf.Round(Volume * 10) / 10);
 			MainNetwork.SetVolume(Group, Volume);
 			PlayerPrefs.SetFloat(PrefsKey, Volume);
 		}

@@ -40,9 +40,9 @@ public class EnemyVars : MonoBehaviour
 			foreach (object Option in _PhotonView.instantiationData)
 			{
 				string _Option = (string)Option;
-				if (_Option.StartsWith("EnemyID:")) EnemyID = _Option.Split(':')[1];
-				if (_Option.StartsWith("SpawnDelay:")) SpawnDelay = float.Parse(_Option.Split(':')[1]);
-				if (_Option.StartsWith("GoldenAmulet_Timer:")) GoldenAmulet_Timer = float.Parse(_Option.Split(':')[1]);
+				if (_Option.StartsWith("EnemyID:")) EnemyID = _Option.Split(":"[0])[1];
+				if (_Option.StartsWith("SpawnDelay:")) SpawnDelay = float.Parse(_Option.Split(":"[0])[1]);
+				if (_Option.StartsWith("GoldenAmulet_Timer:")) GoldenAmulet_Timer = float.Parse(_Option.Split(":"[0])[1]);
 				if (_Option == "StrongerEnemy") StrongerEnemy = true;
 				if (_Option == "PloppingEnemy") PloppingEnemy = true;
 			}
@@ -107,7 +107,22 @@ public class EnemyVars : MonoBehaviour
 
 		foreach (Renderer _Renderer_ in _Renderer)
 		{
-			_Renderer_.material.color = HitEffect > 0 ? Color.white : GoldenAmulet_Timer > 0 ? Color.yellow : Freeze > 0 ? new Color(0.6f, 0.8f, 1f) : Color.red;
+			if (HitEffect > 0)
+			{
+				_Renderer_.material.color = Color.white;
+			}
+			else if (GoldenAmulet_Timer > 0)
+			{
+				_Renderer_.material.color = Color.yellow;
+			}
+			else if (Freeze > 0)
+			{
+				_Renderer_.material.color = new Color(0.6f, 0.8f, 1f);
+			}
+			else
+			{
+				_Renderer_.material.color = Color.red;
+			}
 		}
 	}
 

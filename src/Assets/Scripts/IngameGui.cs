@@ -35,7 +35,18 @@ public class IngameGui : MonoBehaviour
 			for (float x = MinX; x <= MaxX; x++)
 			{
 				Vector2 Level = new Vector2(x, y);
-				VisitedLevelsMap += !LevelArray_Visited_Hash.Contains(Level) ? "." : LevelArray_SomeSecretTaken_Hash.Contains(Level) ? "$" : "O";
+				if (!LevelArray_Visited_Hash.Contains(Level))
+				{
+					VisitedLevelsMap += ".";
+				}
+				else if (LevelArray_SomeSecretTaken_Hash.Contains(Level))
+				{
+					VisitedLevelsMap += "$";
+				}
+				else
+				{
+					VisitedLevelsMap += "O";
+				}
 			}
 		}
 	}
@@ -44,7 +55,14 @@ public class IngameGui : MonoBehaviour
 	{
 		LevelLoadFade = Mathf.Max(0, LevelLoadFade - Time.deltaTime);
 		ChatFade = Mathf.Max(0, ChatFade - Time.deltaTime);
-		GameOverFade = MainNetwork.AllPlayersDead ? GameOverFade + Time.deltaTime : 0;
+		if (MainNetwork.AllPlayersDead)
+		{
+			GameOverFade += Time.deltaTime;
+		}
+		else
+		{
+			GameOverFade = 0;
+		}
 		if (Time.deltaTime > 0) Fps = Mathf.Lerp(Fps, 1f / Time.deltaTime, 0.1f);
 	}
 
@@ -66,7 +84,11 @@ public class IngameGui : MonoBehaviour
 		if (LevelMaster.Level_ID == -1 || MainNetwork.MyPlayerScript == null) return;
 
 		PlayerStats _PlayerStats = MainNetwork.MyPlayerScript._PlayerStats;
-		string StatsText = Time.time - _PlayerStats.ShowNewStatsTime < 5.5f ? _PlayerStats.FullPlayerStats_New : _PlayerStats.FullPlayerStats;
+		string StatsText = _PlayerStats.FullPlayerStats;
+		if (Time.time - _PlayerStats.ShowNewStatsTime < 5.5f)
+		{
+			StatsText = _PlayerStats.FullPlayerStats_New;
+		}
 		if (PlayerStats_Rect.width < 0)
 		{
 			Vector2 Size = GUI.skin.label.CalcSize(new GUIContent(StatsText));

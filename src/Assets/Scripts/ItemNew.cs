@@ -8,7 +8,6 @@ public class ItemNew : MonoBehaviour
 	public int OnlyForPlayerID = -1;
 	public bool CorruptItem_ResetStats = true;
 	public bool IsPickedUp = false;
-	public Renderer _Renderer;
 	PhotonView _PhotonView;
 
 	void Awake()
@@ -16,7 +15,7 @@ public class ItemNew : MonoBehaviour
 		_PhotonView = GetComponent<PhotonView>();
 		foreach (object Option in _PhotonView.instantiationData)
 		{
-			string[] _Option = ((string)Option).Split(':');
+			string[] _Option = ((string)Option).Split(":"[0]);
 			if (_Option[0] == "ItemID") ItemID = int.Parse(_Option[1]);
 			if (_Option[0] == "OnlyForPlayerID") OnlyForPlayerID = int.Parse(_Option[1]);
 		}

@@ -16,8 +16,11 @@ public class LevelData
 	public LevelData(string _Name, string _Text)
 	{
 		Name = _Name;
-		string[] Lines = _Text.Replace("\r", string.Empty).Split('\n');
-		Event = Lines[0].StartsWith("Event:") ? Lines[0].Substring(6).Trim() : string.Empty;
+		string[] Lines = _Text.Replace("\r", string.Empty).Split("\n"[0]);
+		if (Lines[0].StartsWith("Event:"))
+		{
+			Event = Lines[0].Substring(6).Trim();
+		}
 		int Height = Lines.Length - 1;
 		while (Height > 0 && Lines[Height].Trim() == string.Empty) Height--;
 		for (int y = 1; y <= Height; y++)

@@ -15,7 +15,7 @@ public class MultCoins : MonoBehaviour
 		_PhotonView = GetComponent<PhotonView>();
 		foreach (object Option in _PhotonView.instantiationData)
 		{
-			string[] _Option = ((string)Option).Split(':');
+			string[] _Option = ((string)Option).Split(":"[0]);
 			if (_Option[0] == "CoinCount") CoinCount = int.Parse(_Option[1]);
 			if (_Option[0] == "OnlyForPlayerID") OnlyForPlayerID = int.Parse(_Option[1]);
 			if (_Option[0] == "DroppedByPlayerID") DroppedByPlayerID = int.Parse(_Option[1]);

@@ -119,8 +119,14 @@ public class Player : MonoBehaviour
 
 	void OnDestroy()
 	{
-		List<PlayerComponents> AllPlayers = new List<PlayerComponents>(MainNetwork.PlayersComponents);
-		AllPlayers.RemoveAll(x => x._Player == this);
+		List<PlayerComponents> AllPlayers = new List<PlayerComponents>();
+		foreach (PlayerComponents _PlayerComponents in MainNetwork.PlayersComponents)
+		{
+			if (_PlayerComponents._Player != this)
+			{
+				AllPlayers.Add(_PlayerComponents);
+			}
+		}
 		MainNetwork.PlayersComponents = AllPlayers.ToArray();
 		if (MainNetwork.MyPlayerScript == this)
 		{
