@@ -157,14 +157,11 @@ public partial class LevelMaster : MonoBehaviour
 		{
 			foreach (Mesh _Mesh in MyFunctions.MyFunctions.GenMesh(Data.Blocks, type, true))
 			{
-				GameObject MeshObject = new GameObject(Materials[type].name);
-				MeshObject.transform.parent = Room.transform;
-				Vector3 Depth = Vector3.zero;
+				GameObject MeshObject = AddMarker(Materials[type].name, Vector2.zero, Room.transform);
 				if (type == 1)
 				{
-					Depth = Vector3.forward * 2;
+					MeshObject.transform.localPosition = Vector3.forward * 2;
 				}
-				MeshObject.transform.localPosition = Depth;
 				MeshObject.AddComponent<MeshFilter>().sharedMesh = _Mesh;
 				MeshObject.AddComponent<MeshRenderer>().sharedMaterial = Materials[type];
 				if (type == 0) MyFunctions.MyFunctions.AddOutlines(MeshObject.GetComponent<Renderer>(), Settings.Blocks_Color);

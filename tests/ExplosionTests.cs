@@ -33,9 +33,7 @@ public class ExplosionTests : GameTest
 		Assert.Equal(2, (int)Property(me + "Health"));
 		Assert.True(MainNetwork.MyPlayerScript.HasTakenDamage);
 
-		net.RPC("DropItem", PhotonTargets.MasterClient, me, 0, "ExplosiveLove");
-		GameObject.Find("ItemNew(Clone)").transform.position = start;
-		Frames(2);
+		PickUp("ExplosiveLove");
 		Assert.True((bool)Property("ExplosiveLove"));
 		MainNetwork.MyPlayer.position = new Vector3(12, 4, 0);
 		net.RPC("DoExplode", PhotonTargets.All, me, new Vector3(12, 4, 0), 3f, 2f, 1f, 0f, 0f, true, 1f);

@@ -70,6 +70,14 @@ public abstract class GameTest : IDisposable
 		return PhotonNetwork.InstantiateSceneObject("snake", pos, Quaternion.identity, 0, new object[0]).GetComponent<EnemyVars>();
 	}
 
+	// The item with that icon dropped for my player and picked up where it stands.
+	protected static void PickUp(string icon)
+	{
+		MainNetwork._PhotonView.RPC("DropItem", PhotonTargets.MasterClient, MainNetwork.MyPlayerPhotonView.viewID, 0, icon);
+		GameObject.Find("ItemNew(Clone)").transform.position = MainNetwork.MyPlayer.position;
+		Frames(2);
+	}
+
 	protected static object Property(string key) { return PhotonNetwork.room.CustomProperties[key]; }
 
 	protected static void SetProperty(string key, object value)

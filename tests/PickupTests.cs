@@ -91,9 +91,7 @@ public class PickupTests : GameTest
 		Assert.True(lying.CorruptItem_ResetStats);
 
 		short ultimate = (short)ItemList.ItemNameToID("UltimateCorruption");
-		MainNetwork._PhotonView.RPC("DropItem", PhotonTargets.MasterClient, me, (int)ultimate, string.Empty);
-		All<ItemNew>().Single(i => i.ItemID == ultimate).transform.position = MainNetwork.MyPlayer.position;
-		Frames(2);
+		PickUp("UltimateCorruption");
 		Assert.True((bool)Property("UltimateCorruption"));
 		Assert.Equal(3, ((short[])Property(me + "ItemList")).Length);
 		Seconds(0.3f);

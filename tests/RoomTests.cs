@@ -118,9 +118,7 @@ public class RoomTests : GameTest
 	public void J7_TheBossRewardDependsOnTheClearTime()
 	{
 		EnterLevel();
-		MainNetwork._PhotonView.RPC("DropItem", PhotonTargets.MasterClient, MainNetwork.MyPlayerPhotonView.viewID, 0, "GlitchChests");
-		GameObject.Find("ItemNew(Clone)").transform.position = MainNetwork.MyPlayer.position;
-		Frames(2);
+		PickUp("GlitchChests");
 		Assert.True((bool)Property("GlitchChests"));
 		SetProperty("UnlockedMaxWorld", 5);
 		KillAll(0);
