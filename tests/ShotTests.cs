@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -145,10 +147,16 @@ public class ShotTests : GameTest
 		ice.IceCube = true;
 		Frames(1);
 		ice.ExplodingShots = true;
+		ice._HSV_Value = 0.5f;
 		SeedFor(v => v <= 0.1f);
+		CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+		Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
 		Frames(3);
+		Thread.CurrentThread.CurrentCulture = culture;
 		Assert.True(target.Freeze > 0);
-		Assert.NotNull(GameObject.Find("Explosion(Clone)"));
+		Explosion boom = GameObject.Find("Explosion(Clone)").GetComponent<Explosion>();
+		Assert.Equal(1.1f, boom.AudioPitch);
+		Assert.Equal(Color.HSVToRGB(0.645f, 1, 1), boom._Color);
 
 		Seconds(0.3f);
 		Missile electric = Fire(new Vector3(9, 4, 0), Vector3.right);
@@ -201,7 +209,7 @@ public class ShotTests : GameTest
 	public void J38_PoisonCloudDriftsHurtsEnemiesInsideAndFades()
 	{
 		PlayOffline();
-		EnemyVars a = Enemy(new Vector3(10, 4, 0)), b = Enemy(new Vector3(12, 4, 0));
+		EnemyVars a = Enemy(new Vector3(10, 4, 0)), b = Enemy(new Vector3(30, 4, 0));
 		Frames(1);
 		MainNetwork._PhotonView.RPC("DoPoisonShots", PhotonTargets.All, new Vector3(11, 4, 0), Vector3.up, MainNetwork.MyPlayerPhotonView.viewID);
 		PoisonShots cloud = GameObject.Find("PoisonShots(Clone)").GetComponent<PoisonShots>();
@@ -209,8 +217,9 @@ public class ShotTests : GameTest
 		Seconds(1);
 		Assert.True(cloud.Particles.isPlaying);
 		Assert.True(cloud.transform.position.y > 4.9f);
-		Assert.True(a.HP + b.HP < 12);
-		Assert.Equal(0, (12 - a.HP - b.HP) % 0.8f, 3);
+		Assert.True(a.HP < 6);
+		Assert.Equal(0, (6 - a.HP) % 0.8f, 3);
+		Assert.Equal(6, b.HP);
 		Seconds(3.1f);
 		Assert.False(cloud.Particles.isPlaying);
 		Seconds(1);

@@ -47,7 +47,7 @@ public class PoisonShots : MonoBehaviour {
 			
 			
 			
-			if(Cols.Length > 1){
+			if(Cols.Length > 0){
 				EnemyVars _EnemyVars = Cols[Random.Range(0, Cols.Length)].GetComponent<HitBox>().Enemy.GetComponent<EnemyVars>();
 				_EnemyVars.DoHitEffect();
 				
