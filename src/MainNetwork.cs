@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using MyFunctions;
 using UnityEngine;
 using System.IO;
@@ -1465,12 +1466,12 @@ public class MainNetwork : MonoBehaviour
 			{
 				if (item.Contains("Size"))
 				{
-					_Size = float.Parse(item.Split(":"[0])[1]);
+					_Size = float.Parse(item.Split(":"[0])[1], CultureInfo.InvariantCulture);
 				}
 
 				if (item.Contains("Dmg"))
 				{
-					_Dmg = float.Parse(item.Split(":"[0])[1]);
+					_Dmg = float.Parse(item.Split(":"[0])[1], CultureInfo.InvariantCulture);
 				}
 
 				if (item.Contains("Color"))
@@ -1478,11 +1479,11 @@ public class MainNetwork : MonoBehaviour
 					string[] CommandSplitted = item.Split(":"[0]);
 					if (CommandSplitted.Length == 2)
 					{
-						_Color = Color.HSVToRGB(float.Parse(CommandSplitted[1]), 1f, 1f);
+						_Color = Color.HSVToRGB(float.Parse(CommandSplitted[1], CultureInfo.InvariantCulture), 1f, 1f);
 					}
 					else if (CommandSplitted.Length == 4)
 					{
-						_Color = new Color(float.Parse(CommandSplitted[1]), float.Parse(CommandSplitted[2]), float.Parse(CommandSplitted[3]));
+						_Color = new Color(float.Parse(CommandSplitted[1], CultureInfo.InvariantCulture), float.Parse(CommandSplitted[2], CultureInfo.InvariantCulture), float.Parse(CommandSplitted[3], CultureInfo.InvariantCulture));
 					}
 				}
 
@@ -1493,7 +1494,7 @@ public class MainNetwork : MonoBehaviour
 
 				if (item.Contains("AudioPitch"))
 				{
-					_AudioPitch = float.Parse(item.Split(":"[0])[1]);
+					_AudioPitch = float.Parse(item.Split(":"[0])[1], CultureInfo.InvariantCulture);
 				}
 
 				if (item.Contains("DontDoClusterBombs"))
@@ -1503,7 +1504,7 @@ public class MainNetwork : MonoBehaviour
 
 				if (item.Contains("ClusterBombsChance"))
 				{
-					if (UnityEngine.Random.value <= float.Parse(item.Split(":"[0])[1]))
+					if (UnityEngine.Random.value <= float.Parse(item.Split(":"[0])[1], CultureInfo.InvariantCulture))
 						DontDoClusterBombs = true;
 				}
 			}
@@ -1527,7 +1528,7 @@ public class MainNetwork : MonoBehaviour
 				_Exploxion.Dmg *= 1.5f;
 			}
 
-			if (FoundPlayer._PlayerStats.ClusterBombs && DontDoClusterBombs == false)
+			if (FoundPlayer._PlayerStats.ClusterBombs && DontDoClusterBombs == false && _Exploxion.isMine)
 			{
 				ClusterBombID += 1;
 				_PhotonView.RPC("DoClusterBomb", PhotonTargets.All, _Pos, PlayerID, ClusterBombID);
@@ -1751,7 +1752,7 @@ public class MainNetwork : MonoBehaviour
 						List<string> SendData = new List<string>();
 						SendData.Add("Size:4");
 						SendData.Add("Dmg:2");
-						SendData.Add("Color:" + FoundPlayer._HSV_Value.ToString());
+						SendData.Add("Color:" + FoundPlayer._HSV_Value.ToString(CultureInfo.InvariantCulture));
 						SendData.Add("AudioPitch:0.8");
 						if (UnityEngine.Random.value <= 0.9f)
 							SendData.Add("DontDoClusterBombs");
@@ -1783,20 +1784,20 @@ public class MainNetwork : MonoBehaviour
 			List<string> SendData = new List<string>();
 			SendData.Add("Size:4");
 			SendData.Add("Dmg:6");
-			SendData.Add("Color:" + _RGB.r.ToString() + ":" + _RGB.g.ToString() + ":" + _RGB.b.ToString());
+			SendData.Add("Color:" + _RGB.r.ToString(CultureInfo.InvariantCulture) + ":" + _RGB.g.ToString(CultureInfo.InvariantCulture) + ":" + _RGB.b.ToString(CultureInfo.InvariantCulture));
 			SendData.Add("DontDoClusterBombs");
 
 			List<string> SendDataB = new List<string>();
 			SendDataB.Add("Size:3.5");
 			SendDataB.Add("Dmg:6");
-			SendDataB.Add("Color:" + _RGB.r.ToString() + ":" + _RGB.g.ToString() + ":" + _RGB.b.ToString());
+			SendDataB.Add("Color:" + _RGB.r.ToString(CultureInfo.InvariantCulture) + ":" + _RGB.g.ToString(CultureInfo.InvariantCulture) + ":" + _RGB.b.ToString(CultureInfo.InvariantCulture));
 			SendDataB.Add("DontPlaySound");
 			SendDataB.Add("DontDoClusterBombs");
 			
 			List<string> SendDataC = new List<string>();
 			SendDataC.Add("Size:3");
 			SendDataC.Add("Dmg:6");
-			SendDataC.Add("Color:" + _RGB.r.ToString() + ":" + _RGB.g.ToString() + ":" + _RGB.b.ToString());
+			SendDataC.Add("Color:" + _RGB.r.ToString(CultureInfo.InvariantCulture) + ":" + _RGB.g.ToString(CultureInfo.InvariantCulture) + ":" + _RGB.b.ToString(CultureInfo.InvariantCulture));
 			SendDataC.Add("DontPlaySound");
 
 			_PhotonView.RPC("DoExplodeNew", PhotonTargets.All, PlayerID, _Pos, SendData.ToArray());

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class Missile : MonoBehaviour
 {
@@ -312,7 +313,7 @@ public class Missile : MonoBehaviour
 							List<string> ExploProp = new List<string>();
 							ExploProp.Add("Size:5");
 							ExploProp.Add("Dmg:4");
-							ExploProp.Add("Color:" + Mathf.Repeat(_HSV_Value + .145f, 1f));
+							ExploProp.Add("Color:" + Mathf.Repeat(_HSV_Value + .145f, 1f).ToString(CultureInfo.InvariantCulture));
 							ExploProp.Add("AudioPitch:1.1");
 							MainNetwork._PhotonView.RPC ("DoExplodeNew", PhotonTargets.All, PlayerID, _Transform.position, ExploProp.ToArray());								
 						}
@@ -417,7 +418,7 @@ public class Missile : MonoBehaviour
 				List<string> ExploProp = new List<string>();
 				ExploProp.Add("Size:4");
 				ExploProp.Add("Dmg:4");
-				ExploProp.Add("Color:" + Mathf.Repeat(_HSV_Value, 1f));
+				ExploProp.Add("Color:" + Mathf.Repeat(_HSV_Value, 1f).ToString(CultureInfo.InvariantCulture));
 				ExploProp.Add("AudioPitch:1.14");
 				MainNetwork._PhotonView.RPC ("DoExplodeNew", PhotonTargets.All, PlayerID, _Transform.position, ExploProp.ToArray());		
 			}

@@ -64,6 +64,11 @@ public class ExplosionTests : GameTest
 		Seconds(1.6f);
 		Assert.Empty(All<ClusterBomb>());
 		Assert.Equal(bombs.Length, All<Explosion>().Except(before).Count());
+
+		// another client's explosion: its own client sends the cluster bombs
+		MainNetwork.MyPlayerPhotonView.owner = new PhotonPlayer { ID = 2 };
+		net.RPC("DoExplodeNew", PhotonTargets.All, me, new Vector3(12, 4, 0), new[] { "Dmg:2" });
+		Assert.Empty(All<ClusterBomb>());
 	}
 
 	[Fact]

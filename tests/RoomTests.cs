@@ -1,6 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -87,13 +89,16 @@ public class RoomTests : GameTest
 		int seed = Enumerable.Range(0, 1000).First(s => { Random.InitState(s); return Enumerable.Range(0, 4).All(i => Random.value <= 0.5f); });
 		Random.InitState(seed);
 		MainNetwork.MyPlayer.position = new Vector3(3, 3, 100);
+		CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+		Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
 		Frames(3);
+		Thread.CurrentThread.CurrentCulture = culture;
 		List<EnemyVars> spawned = Enemies(100);
 		Assert.Equal(next.EnemyList[0].Count * 2, spawned.Count);
 		Assert.Equal(spawned.Count, next.EnemyCount);
 		Assert.Contains(spawned, e => e.StrongerEnemy);
 		Assert.DoesNotContain(spawned, e => e.StrongerEnemy && e.name.StartsWith("worm"));
-		Assert.All(spawned, e => Assert.True(e.SpawnDelay > 0));
+		Assert.All(spawned, e => Assert.InRange(e.SpawnDelay, 2f, 3f));
 
 		next.Glitch = "ExtraEnemyWave";
 		KillAll(100);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ClusterBomb : MonoBehaviour
@@ -32,8 +33,8 @@ public class ClusterBomb : MonoBehaviour
 			if (isMine)
 			{
 				List<string> SendData = new List<string>();
-				SendData.Add("Size:" + (2 * Size).ToString());
-				SendData.Add("Dmg:" + Damage.ToString());
+				SendData.Add("Size:" + (2 * Size).ToString(CultureInfo.InvariantCulture));
+				SendData.Add("Dmg:" + Damage.ToString(CultureInfo.InvariantCulture));
 				SendData.Add("DontDoClusterBombs");
 				MainNetwork._PhotonView.RPC("DoExplodeNew", PhotonTargets.All, PlayerID, transform.position, SendData.ToArray());
 			}

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class EnemyVars : MonoBehaviour
@@ -41,8 +42,8 @@ public class EnemyVars : MonoBehaviour
 			{
 				string _Option = (string)Option;
 				if (_Option.StartsWith("EnemyID:")) EnemyID = _Option.Split(":"[0])[1];
-				if (_Option.StartsWith("SpawnDelay:")) SpawnDelay = float.Parse(_Option.Split(":"[0])[1]);
-				if (_Option.StartsWith("GoldenAmulet_Timer:")) GoldenAmulet_Timer = float.Parse(_Option.Split(":"[0])[1]);
+				if (_Option.StartsWith("SpawnDelay:")) SpawnDelay = float.Parse(_Option.Split(":"[0])[1], CultureInfo.InvariantCulture);
+				if (_Option.StartsWith("GoldenAmulet_Timer:")) GoldenAmulet_Timer = float.Parse(_Option.Split(":"[0])[1], CultureInfo.InvariantCulture);
 				if (_Option == "StrongerEnemy") StrongerEnemy = true;
 				if (_Option == "PloppingEnemy") PloppingEnemy = true;
 			}
