@@ -44,6 +44,20 @@ public class MenuTests : GameTest
 		Input.mousePosition = new Vector3(960, Screen.height - 430, 0);
 		Tap(KeyCode.Mouse0);
 		Assert.Equal("Regions", CurrentMenu);
+
+		// Europe while a region is still pinged, then Back: the next pings do not end in the lobby
+		Input.mousePosition = new Vector3(960, Screen.height - 330, 0);
+		Frames(1);
+		Tap(KeyCode.Mouse0);
+		Assert.Equal("Connecting", CurrentMenu);
+		Tap(KeyCode.Escape);
+		Assert.Equal("Main", CurrentMenu);
+		Input.mousePosition = new Vector3(960, Screen.height - 430, 0);
+		Tap(KeyCode.Mouse0);
+		Frames(20);
+		Assert.False(Field<bool>("IsPingingServers"));
+		Assert.Equal("Regions", CurrentMenu);
+		Assert.Equal(ClientState.PeerCreated, PhotonNetwork.connectionStateDetailed);
 	}
 
 	static void GoOnline()

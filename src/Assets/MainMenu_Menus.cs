@@ -219,6 +219,7 @@ public partial class MainMenu : MonoBehaviour
 		Title(400, "Connecting...", 40);
 		if (Button(700, "Back"))
 		{
+			StopAllCoroutines();
 			PhotonNetwork.Disconnect();
 			DoSwitchMenu("Main");
 		}
