@@ -35,6 +35,15 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
+	// Frames as on a machine that writes decimals with a comma.
+	protected static void FramesInGermanCulture(int count)
+	{
+		System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+		System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try { Frames(count); }
+		finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+	}
+
 	protected static void Seconds(float seconds) { Frames((int)System.Math.Ceiling(seconds / 0.02f)); }
 
 	// "Play": offline mode, then frames until the hub is loaded with my player in it.

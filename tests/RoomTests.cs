@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -89,10 +87,7 @@ public class RoomTests : GameTest
 		int seed = Enumerable.Range(0, 1000).First(s => { Random.InitState(s); return Enumerable.Range(0, 4).All(i => Random.value <= 0.5f); });
 		Random.InitState(seed);
 		MainNetwork.MyPlayer.position = new Vector3(3, 3, 100);
-		CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-		Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-		Frames(3);
-		Thread.CurrentThread.CurrentCulture = culture;
+		FramesInGermanCulture(3);
 		List<EnemyVars> spawned = Enemies(100);
 		Assert.Equal(next.EnemyList[0].Count * 2, spawned.Count);
 		Assert.Equal(spawned.Count, next.EnemyCount);

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -149,10 +147,7 @@ public class ShotTests : GameTest
 		ice.ExplodingShots = true;
 		ice._HSV_Value = 0.5f;
 		SeedFor(v => v <= 0.1f);
-		CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-		Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-		Frames(3);
-		Thread.CurrentThread.CurrentCulture = culture;
+		FramesInGermanCulture(3);
 		Assert.True(target.Freeze > 0);
 		Explosion boom = GameObject.Find("Explosion(Clone)").GetComponent<Explosion>();
 		Assert.Equal(1.1f, boom.AudioPitch);
