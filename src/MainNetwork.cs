@@ -830,14 +830,14 @@ public class MainNetwork : MonoBehaviour
 	{
 		bool HasGoldenObject = false;
 		{
-			List<Vector2> TemptLevels = new List<Vector2>();
+			List<Vector2> CurrentLevels = new List<Vector2>();
 			foreach (PlayerComponents PlayerComponent in PlayersComponents)
 			{
 				if (PhotonNetwork.room.CustomProperties.ContainsKey(PlayerComponent._PhotonView.viewID + "CurrentLevel"))
 				{
-					if (!TemptLevels.Contains((Vector2)PhotonNetwork.room.CustomProperties[PlayerComponent._PhotonView.viewID + "CurrentLevel"]))
+					if (!CurrentLevels.Contains((Vector2)PhotonNetwork.room.CustomProperties[PlayerComponent._PhotonView.viewID + "CurrentLevel"]))
 					{
-						TemptLevels.Add((Vector2)PhotonNetwork.room.CustomProperties[PlayerComponent._PhotonView.viewID + "CurrentLevel"]);
+						CurrentLevels.Add((Vector2)PhotonNetwork.room.CustomProperties[PlayerComponent._PhotonView.viewID + "CurrentLevel"]);
 
 						if (PlayerComponent._Player._PlayerStats.GoldenAmulet)
 						{
@@ -850,7 +850,7 @@ public class MainNetwork : MonoBehaviour
 			foreach (Transform Trans in LevelMaster._Transform)
 			{
 				LevelSettings _LevelSettings = Trans.GetComponent<LevelSettings>();
-				if (TemptLevels.Contains(_LevelSettings.Level_Pos) && _LevelSettings.DontAutoSpawnEnemies == false)
+				if (CurrentLevels.Contains(_LevelSettings.Level_Pos) && _LevelSettings.DontAutoSpawnEnemies == false)
 				{
 					bool HasEnemies_Disabled = false;
 					if (_LevelSettings.EnemyWave >= 0 && _LevelSettings.EnemyWave < _LevelSettings.EnemyList.Count)
@@ -942,18 +942,18 @@ public class MainNetwork : MonoBehaviour
 					{
 						if (_LevelSettings.IsSpecialRoom == false)
 						{
-							List<Vector2> ReserverdEnemySpawnPos = new List<Vector2>();
+							List<Vector2> ReservedEnemySpawnPos = new List<Vector2>();
 							foreach (System.Collections.Hashtable RewardsHash in _LevelSettings.RewardsList)
 							{
 								Vector2 NearestSpawnpoint = new Vector2(9999, 9999);
 								foreach (Vector2 EnemySpawnPoint in _LevelSettings.EnemySpawnPoints)
 								{
-									if (Vector2.Distance(_LevelSettings.Portal.position, EnemySpawnPoint) < Vector2.Distance(_LevelSettings.Portal.position, (Vector2)NearestSpawnpoint) && !ReserverdEnemySpawnPos.Contains(EnemySpawnPoint))
+									if (Vector2.Distance(_LevelSettings.Portal.position, EnemySpawnPoint) < Vector2.Distance(_LevelSettings.Portal.position, (Vector2)NearestSpawnpoint) && !ReservedEnemySpawnPos.Contains(EnemySpawnPoint))
 									{
 										NearestSpawnpoint = EnemySpawnPoint;
 									}
 								}
-								ReserverdEnemySpawnPos.Add(NearestSpawnpoint);
+								ReservedEnemySpawnPos.Add(NearestSpawnpoint);
 
 								if (RewardsHash.ContainsKey("Item"))
 								{
@@ -1011,7 +1011,7 @@ public class MainNetwork : MonoBehaviour
 											Vector2 NearestSpawnpoint = new Vector2(9999, 9999);
 											foreach (Vector2 EnemySpawnPoint in _LevelSettings.EnemySpawnPoints)
 											{
-												if (!ReserverdEnemySpawnPos.Contains(EnemySpawnPoint) && Vector2.Distance(_LevelSettings.Portal.position, EnemySpawnPoint) < Vector2.Distance(_LevelSettings.Portal.position, (Vector2)NearestSpawnpoint))
+												if (!ReservedEnemySpawnPos.Contains(EnemySpawnPoint) && Vector2.Distance(_LevelSettings.Portal.position, EnemySpawnPoint) < Vector2.Distance(_LevelSettings.Portal.position, (Vector2)NearestSpawnpoint))
 												{
 													NearestSpawnpoint = EnemySpawnPoint;
 												}
@@ -1434,20 +1434,20 @@ public class MainNetwork : MonoBehaviour
 	[PunRPC]
 	void DoExplode(int _Owner, Vector3 _Pos, float _Size, float _Dmg, float ColorR, float ColorG, float ColorB, bool _PlaySound, float _AudioPitch)
 	{
-		Explosion _Exploxion = (Instantiate(Resources.Load("Explosion"), _Pos, Quaternion.identity) as GameObject).GetComponent<Explosion>();
-		_Exploxion.Size = _Size;
-		_Exploxion._Color = new Color(ColorR, ColorG, ColorB);
-		_Exploxion.Dmg = _Dmg;
-		_Exploxion.PlaySound = _PlaySound;
-		_Exploxion.AudioPitch = _AudioPitch;
+		Explosion _Explosion = (Instantiate(Resources.Load("Explosion"), _Pos, Quaternion.identity) as GameObject).GetComponent<Explosion>();
+		_Explosion.Size = _Size;
+		_Explosion._Color = new Color(ColorR, ColorG, ColorB);
+		_Explosion.Dmg = _Dmg;
+		_Explosion.PlaySound = _PlaySound;
+		_Explosion.AudioPitch = _AudioPitch;
 		if (PhotonView.Find(_Owner) != null)
 		{
-			_Exploxion.isMine = PhotonView.Find(_Owner).isMine;
+			_Explosion.isMine = PhotonView.Find(_Owner).isMine;
 		}
 
 		if (PhotonNetwork.room.CustomProperties.ContainsKey("ExplosiveLove"))
 		{
-			DestroyImmediate(_Exploxion.DmgRange);
+			DestroyImmediate(_Explosion.DmgRange);
 		}
 	}
 
@@ -1510,25 +1510,25 @@ public class MainNetwork : MonoBehaviour
 			}
 		}
 
-		Explosion _Exploxion = (Instantiate(Resources.Load("Explosion"), _Pos, Quaternion.identity) as GameObject).GetComponent<Explosion>();
-		_Exploxion.Size = _Size;
-		_Exploxion._Color = _Color;
-		_Exploxion.Dmg = _Dmg;
-		_Exploxion.PlaySound = _PlaySound;
-		_Exploxion.AudioPitch = _AudioPitch;
+		Explosion _Explosion = (Instantiate(Resources.Load("Explosion"), _Pos, Quaternion.identity) as GameObject).GetComponent<Explosion>();
+		_Explosion.Size = _Size;
+		_Explosion._Color = _Color;
+		_Explosion.Dmg = _Dmg;
+		_Explosion.PlaySound = _PlaySound;
+		_Explosion.AudioPitch = _AudioPitch;
 
 		if (PhotonView.Find(PlayerID) != null)
 		{
-			_Exploxion.isMine = PhotonView.Find(PlayerID).isMine;
+			_Explosion.isMine = PhotonView.Find(PlayerID).isMine;
 
 			Player FoundPlayer = PhotonView.Find(PlayerID).GetComponent<Player>();
 
 			if (FoundPlayer._PlayerStats.ExplosiveLove)
 			{
-				_Exploxion.Dmg *= 1.5f;
+				_Explosion.Dmg *= 1.5f;
 			}
 
-			if (FoundPlayer._PlayerStats.ClusterBombs && DontDoClusterBombs == false && _Exploxion.isMine)
+			if (FoundPlayer._PlayerStats.ClusterBombs && DontDoClusterBombs == false && _Explosion.isMine)
 			{
 				ClusterBombID += 1;
 				_PhotonView.RPC("DoClusterBomb", PhotonTargets.All, _Pos, PlayerID, ClusterBombID);
@@ -1537,7 +1537,7 @@ public class MainNetwork : MonoBehaviour
 
 		if (PhotonNetwork.room.CustomProperties.ContainsKey("ExplosiveLove"))
 		{
-			DestroyImmediate(_Exploxion.DmgRange);
+			DestroyImmediate(_Explosion.DmgRange);
 		}
 
 		Cam.Shake_Timer = 0.2f;
@@ -1827,10 +1827,10 @@ public class MainNetwork : MonoBehaviour
 	[PunRPC]
 	void DoPoisonShots(Vector3 pos, Vector3 dir, int PlayerID)
 	{
-		PoisonShots _ElectricShots = ((GameObject)Instantiate(Resources.Load("PoisonShots"), pos, Quaternion.identity)).GetComponent<PoisonShots>();
-		_ElectricShots.Dir = dir;
+		PoisonShots _PoisonShots = ((GameObject)Instantiate(Resources.Load("PoisonShots"), pos, Quaternion.identity)).GetComponent<PoisonShots>();
+		_PoisonShots.Dir = dir;
 
-		_ElectricShots.isMine = PhotonView.Find(PlayerID).isMine;
+		_PoisonShots.isMine = PhotonView.Find(PlayerID).isMine;
 	}
 
 	[PunRPC]
