@@ -351,20 +351,20 @@ public partial class MainMenu : MonoBehaviour {
 		
 		float AspectRatio = ((float)_Resolution.width / (float)_Resolution.height);
 		
-		float Aspect_Vauge = 0.002f;
+		float Aspect_Vague = 0.002f;
 		
-		if (Mathf.Abs(AspectRatio - (5f/4f)) <= Aspect_Vauge) ReturnVal = "5/4";
-		else if (Mathf.Abs(AspectRatio - (1.3333f)) <= Aspect_Vauge) ReturnVal = "4/3";
-		else if (Mathf.Abs(AspectRatio - (3f/2f)) <= Aspect_Vauge) ReturnVal = "3/2";
-		else if (Mathf.Abs(AspectRatio - (1.5555f)) <= Aspect_Vauge) ReturnVal = "14/9";
-		else if (Mathf.Abs(AspectRatio - (25f/16f)) <= Aspect_Vauge) ReturnVal = "25/16";
-		else if (Mathf.Abs(AspectRatio - (16f/10f)) <= Aspect_Vauge) ReturnVal = "16/10";
-		else if (Mathf.Abs(AspectRatio - (1.66666f)) <= Aspect_Vauge) ReturnVal = "5/3";
-		else if (Mathf.Abs(AspectRatio - (1.770833f)) <= Aspect_Vauge) ReturnVal = "16/9";
-		else if (Mathf.Abs(AspectRatio - (1.7777f)) <= Aspect_Vauge) ReturnVal = "16/9";
-		else if (Mathf.Abs(AspectRatio - (1.778645f)) <= Aspect_Vauge) ReturnVal = "16/9";
-		else if (Mathf.Abs(AspectRatio - (2.08333f)) <= Aspect_Vauge) ReturnVal = "25/12";
-		else if (Mathf.Abs(AspectRatio - (2.3703f)) <= Aspect_Vauge) ReturnVal = "21/9";
+		if (Mathf.Abs(AspectRatio - (5f/4f)) <= Aspect_Vague) ReturnVal = "5/4";
+		else if (Mathf.Abs(AspectRatio - (1.3333f)) <= Aspect_Vague) ReturnVal = "4/3";
+		else if (Mathf.Abs(AspectRatio - (3f/2f)) <= Aspect_Vague) ReturnVal = "3/2";
+		else if (Mathf.Abs(AspectRatio - (1.5555f)) <= Aspect_Vague) ReturnVal = "14/9";
+		else if (Mathf.Abs(AspectRatio - (25f/16f)) <= Aspect_Vague) ReturnVal = "25/16";
+		else if (Mathf.Abs(AspectRatio - (16f/10f)) <= Aspect_Vague) ReturnVal = "16/10";
+		else if (Mathf.Abs(AspectRatio - (1.66666f)) <= Aspect_Vague) ReturnVal = "5/3";
+		else if (Mathf.Abs(AspectRatio - (1.770833f)) <= Aspect_Vague) ReturnVal = "16/9";
+		else if (Mathf.Abs(AspectRatio - (1.7777f)) <= Aspect_Vague) ReturnVal = "16/9";
+		else if (Mathf.Abs(AspectRatio - (1.778645f)) <= Aspect_Vague) ReturnVal = "16/9";
+		else if (Mathf.Abs(AspectRatio - (2.08333f)) <= Aspect_Vague) ReturnVal = "25/12";
+		else if (Mathf.Abs(AspectRatio - (2.3703f)) <= Aspect_Vague) ReturnVal = "21/9";
 		
 		return ReturnVal;
 	}
@@ -506,7 +506,7 @@ public partial class MainMenu : MonoBehaviour {
 		}
 	}
 	
-	void OnPhotonPlayerDisconnected(PhotonPlayer newPlayer) 
+	void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) 
 	{
 		if (CurrentMenu == "OnlineLobby") 
 		{ 
