@@ -392,7 +392,7 @@ namespace MyFunctions
             List<Vector2> UVsMerged = new List<Vector2>();
             List<int> TrianglesMerged = new List<int>();
 
-            int MoveIndeyTriangle = 0;
+            int MoveIndexTriangle = 0;
 
             List<List<Vector2>> BlockSplit = new List<List<Vector2>>();
             int SplitIndex = 0;
@@ -400,7 +400,7 @@ namespace MyFunctions
 
             Hashtable Grid = new Hashtable();
 
-            int Gridtemp = 100; Vector2 pos = Vector2.zero;
+            int GridSize = 100; Vector2 pos = Vector2.zero;
 
             int ListCount = _Blocks.Count;
             for (int i = 0; i < ListCount; i++)
@@ -410,8 +410,8 @@ namespace MyFunctions
                     if (_Blocks[i].type == _type)
                     {
                         //position remains the same through all verts
-                        pos.x = Mathf.Floor((_Blocks[i].pos.x * 2) / Gridtemp);
-                        pos.y = Mathf.Floor((_Blocks[i].pos.y * 2) / Gridtemp);
+                        pos.x = Mathf.Floor((_Blocks[i].pos.x * 2) / GridSize);
+                        pos.y = Mathf.Floor((_Blocks[i].pos.y * 2) / GridSize);
 
                         if (Grid.ContainsKey(pos))
                         {
@@ -443,10 +443,10 @@ namespace MyFunctions
                 {
                     for (int x = 0; x < cubeTriangles.Length; x++)
                     {
-                        TrianglesMerged.Add(cubeTriangles[x] + MoveIndeyTriangle);
+                        TrianglesMerged.Add(cubeTriangles[x] + MoveIndexTriangle);
                     }
 
-                    MoveIndeyTriangle += cubeVerts.Length;
+                    MoveIndexTriangle += cubeVerts.Length;
 
                     for (int x = 0; x < cubeVerts.Length; x++)
                     {
@@ -470,7 +470,7 @@ namespace MyFunctions
                 NormalsMerged.Clear();
                 UVsMerged.Clear();
                 TrianglesMerged.Clear();
-                MoveIndeyTriangle = 0;
+                MoveIndexTriangle = 0;
 
             }
 
