@@ -496,7 +496,7 @@ public class Missile : MonoBehaviour
 						s.isMine = isMine;
 						s._EnemyVars = StakeLauncher_Hitbox.GetComponent<HitBox>().Enemy.GetComponent<EnemyVars>();
 						s.Damage = Damage;
-						s._DefaulScale = _Transform.localScale;
+						s._DefaultScale = _Transform.localScale;
 						s._Parent = StakeLauncher_Hitbox;
 					}
 					else

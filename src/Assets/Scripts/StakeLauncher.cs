@@ -5,7 +5,7 @@ public class StakeLauncher : MonoBehaviour
 	public bool isMine = false;
 	public EnemyVars _EnemyVars;
 	public float Damage = 1;
-	public Vector3 _DefaulScale;
+	public Vector3 _DefaultScale;
 	public Transform _Parent;
 	float BleedTimer = 0;
 	int BleedsLeft = 3;
