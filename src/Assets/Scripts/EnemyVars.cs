@@ -77,7 +77,7 @@ public class EnemyVars : MonoBehaviour
 	// Hidden and not hittable while it spawns.
 	void SetSpawned(bool _Spawned)
 	{
-		foreach (Renderer _Renderer_ in _Renderer) _Renderer_.enabled = _Spawned;
+		foreach (Renderer EnemyRenderer in _Renderer) EnemyRenderer.enabled = _Spawned;
 		foreach (Transform _HitBox in HitBox_List) _HitBox.GetComponent<Collider>().enabled = _Spawned;
 	}
 
@@ -106,23 +106,23 @@ public class EnemyVars : MonoBehaviour
 			HitEffect -= Time.deltaTime;
 		}
 
-		foreach (Renderer _Renderer_ in _Renderer)
+		foreach (Renderer EnemyRenderer in _Renderer)
 		{
 			if (HitEffect > 0)
 			{
-				_Renderer_.material.color = Color.white;
+				EnemyRenderer.material.color = Color.white;
 			}
 			else if (GoldenAmulet_Timer > 0)
 			{
-				_Renderer_.material.color = Color.yellow;
+				EnemyRenderer.material.color = Color.yellow;
 			}
 			else if (Freeze > 0)
 			{
-				_Renderer_.material.color = new Color(0.6f, 0.8f, 1f);
+				EnemyRenderer.material.color = new Color(0.6f, 0.8f, 1f);
 			}
 			else
 			{
-				_Renderer_.material.color = Color.red;
+				EnemyRenderer.material.color = Color.red;
 			}
 		}
 	}
