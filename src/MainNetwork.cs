@@ -469,8 +469,8 @@ public class MainNetwork : MonoBehaviour
 				{
 					int TimeToDisplay = Mathf.FloorToInt(WorldTimerAll + MyPlayerScript.Current_LevelSettings.RoomTimer);
 
-					int minutes = Mathf.RoundToInt(Mathf.FloorToInt(TimeToDisplay / 60f));
-					int seconds = Mathf.FloorToInt(TimeToDisplay) - (minutes * 60);
+					int minutes = Mathf.FloorToInt(TimeToDisplay / 60f);
+					int seconds = TimeToDisplay - (minutes * 60);
 
 					WorldTimer = string.Format("{0:D2}:{1:D2}", minutes, seconds);
 				}
@@ -559,7 +559,7 @@ public class MainNetwork : MonoBehaviour
 						if (CurrentLevelSettings != null && MasterClientLevelSettings != null && MasterClientLevelSettings.Portal != null)
 						{
 							Portal.PlayerIsPorting_Fade = true;
-							Cam._Cam_Script.StartCoroutine(Cam._Cam_Script.CamFade(MasterClientPlayer.position, MasterClientLevelSettings.Cam_Color, (Vector2)(MasterClientLevelSettings.Level_Pos - CurrentLevelSettings.Level_Pos).normalized));
+							Cam._Cam_Script.StartCoroutine(Cam._Cam_Script.CamFade(MasterClientPlayer.position, MasterClientLevelSettings.Cam_Color, (MasterClientLevelSettings.Level_Pos - CurrentLevelSettings.Level_Pos).normalized));
 						}
 						else if (MasterClientLevelSettings != null && MasterClientLevelSettings.Portal != null)
 						{
@@ -948,7 +948,7 @@ public class MainNetwork : MonoBehaviour
 								Vector2 NearestSpawnpoint = new Vector2(9999, 9999);
 								foreach (Vector2 EnemySpawnPoint in _LevelSettings.EnemySpawnPoints)
 								{
-									if (Vector2.Distance(_LevelSettings.Portal.position, EnemySpawnPoint) < Vector2.Distance(_LevelSettings.Portal.position, (Vector2)NearestSpawnpoint) && !ReservedEnemySpawnPos.Contains(EnemySpawnPoint))
+									if (Vector2.Distance(_LevelSettings.Portal.position, EnemySpawnPoint) < Vector2.Distance(_LevelSettings.Portal.position, NearestSpawnpoint) && !ReservedEnemySpawnPos.Contains(EnemySpawnPoint))
 									{
 										NearestSpawnpoint = EnemySpawnPoint;
 									}
@@ -1011,7 +1011,7 @@ public class MainNetwork : MonoBehaviour
 											Vector2 NearestSpawnpoint = new Vector2(9999, 9999);
 											foreach (Vector2 EnemySpawnPoint in _LevelSettings.EnemySpawnPoints)
 											{
-												if (!ReservedEnemySpawnPos.Contains(EnemySpawnPoint) && Vector2.Distance(_LevelSettings.Portal.position, EnemySpawnPoint) < Vector2.Distance(_LevelSettings.Portal.position, (Vector2)NearestSpawnpoint))
+												if (!ReservedEnemySpawnPos.Contains(EnemySpawnPoint) && Vector2.Distance(_LevelSettings.Portal.position, EnemySpawnPoint) < Vector2.Distance(_LevelSettings.Portal.position, NearestSpawnpoint))
 												{
 													NearestSpawnpoint = EnemySpawnPoint;
 												}
@@ -1250,7 +1250,7 @@ public class MainNetwork : MonoBehaviour
 		}
 
 		int minutes = Mathf.RoundToInt(Mathf.Floor(WorldTimerAll / 60f));
-		int seconds = WorldTimerAll - (Mathf.RoundToInt(Mathf.Floor(WorldTimerAll / 60f)) * 60);
+		int seconds = WorldTimerAll - (minutes * 60);
 
 		WorldTimer = string.Format("{0:D2}:{1:D2}", minutes, seconds);
 	}

@@ -255,7 +255,7 @@ public class Missile : MonoBehaviour
 			}
 			if(hit.transform.gameObject.layer == 12)
 			{
-				Transform Enemy = ((Transform)hit.collider.transform).GetComponent<HitBox>().Enemy;
+				Transform Enemy = hit.collider.transform.GetComponent<HitBox>().Enemy;
 				EnemyVars _EnemyVars = Enemy.GetComponent<EnemyVars>();
 				bool DontIgnoreEnemy = true;
 				if(PiercingShots && PiercingShots_Hash.Contains(Enemy.gameObject.name))
@@ -335,7 +335,7 @@ public class Missile : MonoBehaviour
 								
 								if(Enemy_ID >= 0)
 								{
-									MainNetwork._PhotonView.RPC("DoElectricShots", PhotonTargets.All, ((Transform)hit.collider.transform).position, _HSV_Value, PlayerID, Enemies[Enemy_ID].GetComponent<HitBox>().Enemy.GetComponent<PhotonView>().viewID);				
+									MainNetwork._PhotonView.RPC("DoElectricShots", PhotonTargets.All, hit.collider.transform.position, _HSV_Value, PlayerID, Enemies[Enemy_ID].GetComponent<HitBox>().Enemy.GetComponent<PhotonView>().viewID);				
 								}																		
 							}
 						}
