@@ -349,7 +349,7 @@ public partial class MainMenu : MonoBehaviour {
 	{
 		string ReturnVal = string.Empty;
 		
-		float AspectRatio = ((float)_Resolution.width / (float)_Resolution.height);
+		float AspectRatio = (float)_Resolution.width / _Resolution.height;
 		
 		float Aspect_Vague = 0.002f;
 		
@@ -393,7 +393,7 @@ public partial class MainMenu : MonoBehaviour {
 			
 			//Get ping
 			EU_Ping = PhotonNetwork.GetPing();
-			EU_PlayerCount = Mathf.RoundToInt(Mathf.Clamp(PhotonNetwork.countOfPlayers - 1, 0, 99999));
+			EU_PlayerCount = Mathf.Clamp(PhotonNetwork.countOfPlayers - 1, 0, 99999);
 		}
 		
 		while (PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated)
@@ -414,7 +414,7 @@ public partial class MainMenu : MonoBehaviour {
 			
 			//Get ping
 			US_Ping = PhotonNetwork.GetPing();
-			US_PlayerCount = Mathf.RoundToInt(Mathf.Clamp(PhotonNetwork.countOfPlayers - 1, 0, 99999));
+			US_PlayerCount = Mathf.Clamp(PhotonNetwork.countOfPlayers - 1, 0, 99999);
 		}
 		
 		while (PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated)
@@ -435,7 +435,7 @@ public partial class MainMenu : MonoBehaviour {
 			
 			//Get ping
 			JP_Ping = PhotonNetwork.GetPing();
-			JP_PlayerCount = Mathf.RoundToInt(Mathf.Clamp(PhotonNetwork.countOfPlayers - 1, 0, 99999));
+			JP_PlayerCount = Mathf.Clamp(PhotonNetwork.countOfPlayers - 1, 0, 99999);
 		}
 		
 		PhotonNetwork.Disconnect();

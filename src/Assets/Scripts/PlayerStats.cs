@@ -194,7 +194,7 @@ public class PlayerStats : MonoBehaviour {
 			if(Field.FieldType.ToString() == "System.Int32"){
 				int val = (int)PhotonNetwork.room.CustomProperties[PV.viewID+Field.Name];
 				if(val <= 0){ val = 0; }
-				Field.SetValue(this, (int)val);
+				Field.SetValue(this, val);
 			}
 			if(Field.FieldType.ToString() == "System.Boolean"){
 				Field.SetValue(this, (bool)PhotonNetwork.room.CustomProperties[PV.viewID+Field.Name]);
@@ -272,7 +272,7 @@ public class PlayerStats : MonoBehaviour {
 		
 		Damage += player.ToughCoinsStacks * 0.25f;
 		
-		if(MoneyPower) Damage += Mathf.Round(2f * Mathf.Clamp01(((float)Coins/100f)) * 100f) / 100f;
+		if(MoneyPower) Damage += Mathf.Round(2f * Mathf.Clamp01(Coins/100f) * 100f) / 100f;
 		
 		if(RandomUpgrade)
 		if(player.RandomUpgradeWhat == "Damage Up")
@@ -309,7 +309,7 @@ public class PlayerStats : MonoBehaviour {
 		FireRate *= FireRateMultiplier;
 		
 		
-		Health = Mathf.RoundToInt(Mathf.Clamp(Health, 0, HealthMax));
+		Health = Mathf.Clamp(Health, 0, HealthMax);
 		
 		
 		
