@@ -212,13 +212,13 @@ namespace MyFunctions
                 {
                     Transform tra_goal = null;
 
-                    Vector2 joint_mirored_pos = Vector3.Scale(joint.position - RootJoint.position, new Vector3(-1, 1, 0));
+                    Vector2 joint_mirrored_pos = Vector3.Scale(joint.position - RootJoint.position, new Vector3(-1, 1, 0));
 
                     foreach (Transform tra_joint in tra_joints)
                     {
                         if (tra_joint.gameObject.name.Contains("joint") || tra_joint.gameObject.name.Contains("Pivot"))
                         {
-                            if (joint != tra_joint && Vector2.Distance(joint_mirored_pos, tra_joint.position - RootJoint.position) < 0.1f)
+                            if (joint != tra_joint && Vector2.Distance(joint_mirrored_pos, tra_joint.position - RootJoint.position) < 0.1f)
                             {
                                 tra_goal = tra_joint;
                                 break;
