@@ -95,9 +95,19 @@ public class MenuTests : GameTest
 		Frames(2);
 		Tap(KeyCode.DownArrow);
 		Tap(KeyCode.DownArrow);
-		Tap(KeyCode.Return);
+		Input.Press(KeyCode.Return);
+		Frames(1);
+		Input.Release(KeyCode.Return);
 		Assert.Equal("Regions", CurrentMenu);
 		Assert.True(Field<bool>("IsPingingServers"));
+		// Europe's connection fails: the other regions are pinged, and Europe at the next Play Online
+		PhotonNetwork.Disconnect();
+		Frames(12);
+		Assert.False(Field<bool>("IsPingingServers"));
+		Assert.Equal(999, Field<int>("EU_Ping"));
+		Tap(KeyCode.Escape);
+		Input.mousePosition = new Vector3(960, Screen.height - 430, 0);
+		Tap(KeyCode.Mouse0);
 		Frames(12);
 		Assert.False(Field<bool>("IsPingingServers"));
 		Assert.InRange(Field<int>("EU_Ping"), 0, 998);

@@ -388,12 +388,15 @@ public partial class MainMenu : MonoBehaviour {
 			PhotonNetwork.ConnectToRegion(CloudRegionCode.eu, MainNetwork.GameVersion);
 			
 			//Wait for EU
-			while (PhotonNetwork.connectionStateDetailed != ClientState.ConnectedToMaster)
+			while (PhotonNetwork.connectionStateDetailed != ClientState.ConnectedToMaster && PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated && !StopPingingServers)
 			yield return new WaitForEndOfFrame();
 			
 			//Get ping
-			EU_Ping = PhotonNetwork.GetPing();
-			EU_PlayerCount = Mathf.Clamp(PhotonNetwork.countOfPlayers - 1, 0, 99999);
+			if (PhotonNetwork.connectionStateDetailed == ClientState.ConnectedToMaster)
+			{
+				EU_Ping = PhotonNetwork.GetPing();
+				EU_PlayerCount = Mathf.Clamp(PhotonNetwork.countOfPlayers - 1, 0, 99999);
+			}
 		}
 		
 		while (PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated)
@@ -409,12 +412,15 @@ public partial class MainMenu : MonoBehaviour {
 			PhotonNetwork.ConnectToRegion(CloudRegionCode.us, MainNetwork.GameVersion);
 			
 			//Wait for US
-			while (PhotonNetwork.connectionStateDetailed != ClientState.ConnectedToMaster)
+			while (PhotonNetwork.connectionStateDetailed != ClientState.ConnectedToMaster && PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated && !StopPingingServers)
 			yield return new WaitForEndOfFrame();
 			
 			//Get ping
-			US_Ping = PhotonNetwork.GetPing();
-			US_PlayerCount = Mathf.Clamp(PhotonNetwork.countOfPlayers - 1, 0, 99999);
+			if (PhotonNetwork.connectionStateDetailed == ClientState.ConnectedToMaster)
+			{
+				US_Ping = PhotonNetwork.GetPing();
+				US_PlayerCount = Mathf.Clamp(PhotonNetwork.countOfPlayers - 1, 0, 99999);
+			}
 		}
 		
 		while (PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated)
@@ -430,12 +436,15 @@ public partial class MainMenu : MonoBehaviour {
 			PhotonNetwork.ConnectToRegion(CloudRegionCode.jp, MainNetwork.GameVersion);
 			
 			//Wait for JP
-			while (PhotonNetwork.connectionStateDetailed != ClientState.ConnectedToMaster)
+			while (PhotonNetwork.connectionStateDetailed != ClientState.ConnectedToMaster && PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated && !StopPingingServers)
 			yield return new WaitForEndOfFrame();
 			
 			//Get ping
-			JP_Ping = PhotonNetwork.GetPing();
-			JP_PlayerCount = Mathf.Clamp(PhotonNetwork.countOfPlayers - 1, 0, 99999);
+			if (PhotonNetwork.connectionStateDetailed == ClientState.ConnectedToMaster)
+			{
+				JP_Ping = PhotonNetwork.GetPing();
+				JP_PlayerCount = Mathf.Clamp(PhotonNetwork.countOfPlayers - 1, 0, 99999);
+			}
 		}
 		
 		PhotonNetwork.Disconnect();
