@@ -93,7 +93,8 @@ public class FunctionsTests : GameTest
 	{
 		Assert.Equal("1.0", F.FormNumber(1));
 		Assert.Equal("2.3", F.FormNumber(2.345f));
-		Assert.Equal("12", F.FormNumber(12));
+		Assert.Equal("12.0", F.FormNumber(12));
+		Assert.Equal("-3.0", F.FormNumber(-3));
 		float t = F.NetworkTime999();
 		Assert.InRange(t, 0, 1000);
 		Assert.InRange(F.NetworkTime01(0.001f), 0, 1);

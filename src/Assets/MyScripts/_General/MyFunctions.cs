@@ -483,7 +483,7 @@ namespace MyFunctions
 
             _string = (Mathf.Round(number * 10) / 10).ToString();
 
-            if (_string.Length <= 1) { _string += ".0"; }
+            if (Mathf.Round(number * 10) % 10 == 0) { _string += ".0"; }
 
             return _string;
         }
