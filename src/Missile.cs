@@ -88,6 +88,11 @@ public class Missile : MonoBehaviour
 			Default_Renderer.sharedMaterial = ((Material)UsedColors[_Color]);			
 		}
 
+		if(!isMine)
+		{
+			Default_Renderer.material = new Material(Default_Renderer.sharedMaterial);
+		}
+
 		if(StakeLauncher)
 		{
 			PiercingShots = true;		
@@ -96,7 +101,7 @@ public class Missile : MonoBehaviour
 		if(PiercingShots)
 		{
 			PiercingShots_Renderer.enabled = true;
-			PiercingShots_Renderer.material = Default_Renderer.material;
+			PiercingShots_Renderer.sharedMaterial = Default_Renderer.sharedMaterial;
 		}
 
 		if(ExplodingShots && Random.value <= .25f)
@@ -543,6 +548,14 @@ public class Missile : MonoBehaviour
 		MissileS.GravitySpeed = -40;
 
 		MissileS.PlopShotsB = true;
+	}
+
+	void OnDestroy()
+	{
+		if(!isMine)
+		{
+			Destroy(Default_Renderer.sharedMaterial);
+		}
 	}
 
 }

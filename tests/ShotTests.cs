@@ -57,6 +57,28 @@ public class ShotTests : GameTest
 		Assert.Equal(3 + 22.5f * 5 * 0.06f, fast.transform.position.x, 3);
 		Assert.NotEqual(0f, somersault.SomersaultShots_Transform.localEulerAngles.z);
 		Assert.True(somersault.SomersaultShots_Renderer.enabled);
+
+		// another player's shot fades on its own material; piercing shots keep the colour's shared one
+		Color colour = new Color(0.2f, 0.4f, 0.6f);
+		Missile own = Fire(new Vector3(3, 8, 0), Vector3.right);
+		own._Color = colour;
+		Missile other = Fire(new Vector3(3, 9, 0), Vector3.right);
+		other._Color = colour;
+		other.isMine = false;
+		other._LevelSettings = MainNetwork.MyPlayerScript.Current_LevelSettings;
+		Missile pierce = Fire(new Vector3(3, 10, 0), Vector3.right);
+		pierce._Color = colour;
+		pierce.PiercingShots = true;
+		Frames(2);
+		Assert.Equal(colour, own.Default_Renderer.sharedMaterial.color);
+		Assert.NotEqual(colour, other.Default_Renderer.sharedMaterial.color);
+		Assert.Same(own.Default_Renderer.sharedMaterial, pierce.Default_Renderer.sharedMaterial);
+		Assert.Same(own.Default_Renderer.sharedMaterial, pierce.PiercingShots_Renderer.sharedMaterial);
+		Material faded = other.Default_Renderer.sharedMaterial;
+		Object.Destroy(other.gameObject);
+		Frames(1);
+		Assert.True(faded == null);
+		Assert.False(own.Default_Renderer.sharedMaterial == null);
 	}
 
 	[Fact]
