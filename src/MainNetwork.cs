@@ -1547,8 +1547,8 @@ public class MainNetwork : MonoBehaviour
 	[PunRPC]
 	void DoClusterBomb(Vector3 _pos, int PlayerID, int _rnd)
 	{
-		int BombCount = UnityEngine.Random.Range(1, 4);
 		UnityEngine.Random.InitState(_rnd);
+		int BombCount = UnityEngine.Random.Range(1, 4);
 		while (BombCount > 0)
 		{
 			GameObject NewClusterBomb = (GameObject)Instantiate(Resources.Load("ClusterBomb"), _pos, Quaternion.identity);

@@ -69,6 +69,17 @@ public class ExplosionTests : GameTest
 		MainNetwork.MyPlayerPhotonView.owner = new PhotonPlayer { ID = 2 };
 		net.RPC("DoExplodeNew", PhotonTargets.All, me, new Vector3(12, 4, 0), new[] { "Dmg:2" });
 		Assert.Empty(All<ClusterBomb>());
+
+		// the same cluster bomb call spawns as many bombs on every client, whatever each one drew before
+		System.Collections.Generic.List<int> counts = new System.Collections.Generic.List<int>();
+		for (int seed = 0; seed < 6; seed++)
+		{
+			Random.InitState(seed);
+			int had = All<ClusterBomb>().Length;
+			net.RPC("DoClusterBomb", PhotonTargets.All, new Vector3(12, 4, 0), me, 9);
+			counts.Add(All<ClusterBomb>().Length - had);
+		}
+		Assert.Single(counts.Distinct());
 	}
 
 	[Fact]
