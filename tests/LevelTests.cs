@@ -166,5 +166,13 @@ public class PlayerStatsTests : GameTest
 		Assert.Equal(-1f, IngameGui.PlayerStats_Rect.width);
 		Frames(1);
 		Assert.Contains(GUI.Drawn, d => d.text == stats.FullPlayerStats_New);
+
+		// another player's name in its own colour
+		MainNetwork.LocalPlayersEnabled[1] = true;
+		Frames(2);
+		MyFunctions.PlayerComponents other = MainNetwork.PlayersComponents[1];
+		other._PhotonView.owner = new PhotonPlayer { ID = 2 };
+		stats.SetStats(true);
+		Assert.Contains("<color=#" + ColorUtility.ToHtmlStringRGB(other._Player._Color) + ">P2: </color>", stats.FullPlayerStats);
 	}
 }

@@ -460,8 +460,8 @@ public class PlayerStats : MonoBehaviour {
 				
 				foreach(MyFunctions.PlayerComponents PC in MainNetwork.PlayersComponents)
 				if(!PC._PhotonView.isMine){
-					FullPlayerStats += "\n<size=33><color=#"+ColorUtility.ToHtmlStringRGB(GetComponent<Player>()._Color)+">"+PC._Transform.gameObject.name+": </color>";
-					FullPlayerStats_New += "\n<size=33><color=#"+ColorUtility.ToHtmlStringRGB(GetComponent<Player>()._Color)+">"+PC._Transform.gameObject.name+": </color>";
+					FullPlayerStats += "\n<size=33><color=#"+ColorUtility.ToHtmlStringRGB(PC._Player._Color)+">"+PC._Transform.gameObject.name+": </color>";
+					FullPlayerStats_New += "\n<size=33><color=#"+ColorUtility.ToHtmlStringRGB(PC._Player._Color)+">"+PC._Transform.gameObject.name+": </color>";
 					FullPlayerStats += "<color=#FF0000C9>";
 					FullPlayerStats_New += "<color=#FF0000C9>";
 					for(int i = 0; i < PC._Player._PlayerStats.Health; i++){
