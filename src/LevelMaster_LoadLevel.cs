@@ -118,7 +118,7 @@ public partial class LevelMaster : MonoBehaviour
 		{
 			if (MainNetwork.LocalPlayersEnabled[i])
 			{
-				PhotonNetwork.Instantiate("Player", PlayerStartPoints[0] + Vector3.right * i * 2, Quaternion.identity, 0, new object[] { Mathf.Repeat(PlayerPrefs.GetFloat("PlayerColor") + i * 0.25f, 1), "P" + (i + 1).ToString(), i });
+				PhotonNetwork.Instantiate("Player", PlayerStartPoints[0] + Vector3.right * i * 2, Quaternion.identity, 0, new object[] { Mathf.Repeat(PlayerPrefs.GetFloat("PlayerColor", MainNetwork.PlayerColor) + i * 0.25f, 1), "P" + (i + 1).ToString(), i });
 			}
 		}
 		MainNetwork.SetLevelObjectsActive();

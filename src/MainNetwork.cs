@@ -373,7 +373,7 @@ public class MainNetwork : MonoBehaviour
 
 				if (LocalPlayersEnabled[i] && GO == null)
 				{
-					PhotonNetwork.Instantiate("Player", MyPlayer.position, Quaternion.identity, 0, new object[] { Mathf.Repeat(PlayerPrefs.GetFloat("PlayerColor") + i * 0.25f, 1), "P" + (i + 1).ToString(), i }).GetComponent<PhotonView>().RPC("DoTeleportTo", PhotonTargets.All, MyPlayer.position + Vector3.right * UnityEngine.Random.Range(-3f, 3f));
+					PhotonNetwork.Instantiate("Player", MyPlayer.position, Quaternion.identity, 0, new object[] { Mathf.Repeat(PlayerPrefs.GetFloat("PlayerColor", PlayerColor) + i * 0.25f, 1), "P" + (i + 1).ToString(), i }).GetComponent<PhotonView>().RPC("DoTeleportTo", PhotonTargets.All, MyPlayer.position + Vector3.right * UnityEngine.Random.Range(-3f, 3f));
 				}
 
 				if (!LocalPlayersEnabled[i] && GO != null)

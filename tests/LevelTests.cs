@@ -22,9 +22,13 @@ public class LevelTests : GameTest
 		Frames(2);
 		Assert.Equal(2, MainNetwork.PlayersComponents.Length);
 		Assert.Equal("P2", MainNetwork.PlayersComponents[1]._Transform.name);
+		Assert.Equal(MainNetwork.PlayerColor + 0.25f, MainNetwork.PlayersComponents[1]._Player._HSV_Value, 4);
 		MainNetwork.LocalPlayersEnabled[1] = false;
 		Frames(2);
 		Assert.Single(MainNetwork.PlayersComponents);
+		MainNetwork.LocalPlayersEnabled[1] = true;
+		NextLevel();
+		Assert.Equal(MainNetwork.PlayerColor + 0.25f, MainNetwork.PlayersComponents.Single(p => p._Player.LocalPlayer == 1)._Player._HSV_Value, 4);
 	}
 
 	[Fact]
