@@ -1232,7 +1232,10 @@ public class MainNetwork : MonoBehaviour
 				_LevelSettings.EndTimeSet = true;
 				_LevelSettings.RoomTimer = _Timer;
 
-				_PhotonView.RPC("Set_RoomTime_RoomClearedMsg", PhotonTargets.All, Mathf.FloorToInt(_Timer));
+				if (PhotonNetwork.isMasterClient)
+				{
+					_PhotonView.RPC("Set_RoomTime_RoomClearedMsg", PhotonTargets.All, Mathf.FloorToInt(_Timer));
+				}
 			}
 		}
 

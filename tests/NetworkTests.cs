@@ -36,6 +36,13 @@ public class NetworkTests : GameTest
 		Assert.Equal(new Vector3(5, 3, 100), MainNetwork.MyPlayer.position);
 		Assert.Equal(((LevelSettings)LevelMaster._LevelSettings_Hash[100]).Cam_Color, Cam._Camera.backgroundColor);
 		Assert.Equal(new Vector2(1, 0), (Vector2)Property(MainNetwork.MyPlayerPhotonView.viewID + "CurrentLevel"));
+
+		// the master's room end reaches this client, which leaves the clear message to the master
+		ChallengesManager.States.Remove("RoomClearTime");
+		MainNetwork._PhotonView.RPC("Set_RoomTimeEnd", PhotonTargets.AllBuffered, 100, 7.5f);
+		Seconds(0.7f);
+		Assert.Equal(7.5f, ((LevelSettings)LevelMaster._LevelSettings_Hash[100]).RoomTimer);
+		Assert.False(ChallengesManager.States.ContainsKey("RoomClearTime"));
 	}
 
 	[Fact]
