@@ -1045,7 +1045,7 @@ public class MainNetwork : MonoBehaviour
 							{
 								if (LevelMaster.LevelIndex >= (int)PhotonNetwork.room.CustomProperties["UnlockedMaxWorld"])
 								{
-									return;
+									continue;
 								}
 
 								Vector3 SpawnPos = _LevelSettings.Portal_Boss.position;
